@@ -1,0 +1,23 @@
+using AutoMapper.Internal.Mappers;
+using Microsoft.Extensions.Configuration;
+using Volo.Abp.Caching;
+using Volo.Abp.Domain.Repositories;
+using Volo.Abp.Uow;
+using QuaviNia.XTime.Site.Users;
+using QuaviNia.XTime.Site.Users.Public;
+
+namespace QuaviNia.XTime.Site.Site
+{
+    /// <summary>
+    /// 品牌分类服务
+    /// </summary>
+    public class BrandCategoriesAppService : SiteAppService, IBrandCategoriesAppService
+    {
+        private readonly IBrandCategoriesRepository _repository;
+
+        public BrandCategoriesAppService(IBrandCategoriesRepository repository)
+        {
+            _repository = repository;
+        }
+    }
+}
