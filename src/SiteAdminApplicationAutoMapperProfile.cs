@@ -7,7 +7,6 @@ using QuaviNia.XTime.Site.Application.Admin.Dtos;
 using QuaviNia.XTime.Site.File.Admin.Dtos;
 using QuaviNia.XTime.Site.Site.Admin.Dtos;
 using QuaviNia.XTime.Site.Common.Admin.Dtos;
-using QuaviNia.XTime.System.Admin.Dtos;
 using Volo.Abp.AuditLogging;
 using QuaviNia.XTime.Site.Application.Admin.Params;
 using QuaviNia.XTime.Site.Common.Dtos;

@@ -5,12 +5,11 @@ using System.Threading.Tasks;
 using Volo.Abp.Application.Dtos;
 using Volo.Abp.Domain.Repositories;
 using Microsoft.AspNetCore.Authorization;
+using Microsoft.EntityFrameworkCore;
 using QuaviNia.XTime.Site.Advert.Manager;
 using QuaviNia.XTime.Caching.Extension;
 using QuaviNia.XTime.Site.Application;
-using QuaviNia.XTime.Site.Application.Dtos;
 using QuaviNia.XTime.Site.Exceptions;
-using QuaviNia.XTime.Site.Advert.Public.Dtos;
 
 namespace QuaviNia.XTime.Site.Advert
 {

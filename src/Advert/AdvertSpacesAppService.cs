@@ -4,7 +4,6 @@ using Volo.Abp.Application.Dtos;
 using Volo.Abp.Domain.Repositories;
 using Microsoft.AspNetCore.Authorization;
 using QuaviNia.XTime.Caching.Extension;
-using QuaviNia.XTime.Site.Advert.Public.Dtos;
 
 namespace QuaviNia.XTime.Site.Advert
 {

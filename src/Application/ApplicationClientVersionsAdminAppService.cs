@@ -7,7 +7,6 @@ using Microsoft.AspNetCore.Authorization;
 using AutoMapper;
 using Volo.Abp;
 using Volo.Abp.Application.Dtos;
-using Volo.Abp.ObjectExtending;
 using Volo.Abp.Domain.Repositories;
 using QuaviNia.XTime.Site.Application.Admin.Dtos;
 using QuaviNia.XTime.Site.Application.Manager;

@@ -1,8 +1,6 @@
 using System.Linq.Expressions;
 using Volo.Abp.Application.Dtos;
 using Volo.Abp.Domain.Repositories;
-using QuaviNia.XTime.Common;
-using QuaviNia.XTime.Exceptions;
 using QuaviNia.XTime.Helper;
 using QuaviNia.XTime.Site.Exceptions;
 

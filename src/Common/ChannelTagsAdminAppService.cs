@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using Volo.Abp.Domain.Repositories;
 using Volo.Abp.Modularity;
-using QuaviNia.XTime.Common;
 using QuaviNia.XTime.Site.Common.Admin.Dtos;
 using QuaviNia.XTime.Site.Exceptions;
 using Volo.Abp.Application.Services;

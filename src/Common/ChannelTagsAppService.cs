@@ -3,7 +3,6 @@ using Volo.Abp.Domain.Repositories;
 using Microsoft.AspNetCore.Authorization;
 using Volo.Abp.Application.Services;
 using Volo.Abp.Application.Dtos;
-using QuaviNia.XTime.EnumHelper;
 
 namespace QuaviNia.XTime.Site.Common
 {

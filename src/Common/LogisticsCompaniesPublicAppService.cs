@@ -7,7 +7,6 @@ using Volo.Abp.Domain.Repositories;
 using Microsoft.AspNetCore.Authorization;
 using Volo.Abp.Application.Services;
 using Volo.Abp.Application.Dtos;
-using QuaviNia.XTime.EnumHelper;
 using QuaviNia.XTime.Site.Common.Public.Dtos;
 using QuaviNia.XTime.Site.Enum;
 

@@ -5,7 +5,6 @@ using Volo.Abp.Modularity;
 using QuaviNia.XTime.Common;
 using QuaviNia.XTime.Site.Exceptions;
 using QuaviNia.XTime.Site.File.App.Dtos;
-using QuaviNia.XTime.Site.Tenant.App.Dtos;
 using Volo.Abp.Domain.Repositories;
 using QuaviNia.XTime;
 using System.ComponentModel.DataAnnotations;

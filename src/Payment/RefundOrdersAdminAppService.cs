@@ -46,7 +46,7 @@ public class RefundOrdersAdminAppService : SiteAppService, IRefundOrdersAdminApp
     public async Task<RefundOrdersCreateResponseDto> CreateAsync(RefundOrdersCreateDto input)
 	{
 		// A new refund order always starts in the Processing status, whatever the caller sends.
-		RefundOrders model = await _refundOrdersManager.CreateAsync(input.ChannelId, input.PaymentId, input.OrderId, input.TransactionId, input.OutRefundNumber, input.OutRefundNumber, input.Total, input.Refund, input.Reason, RefundStatus.Processing);
+		RefundOrders model = await _refundOrdersManager.CreateAsync(input.ChannelId, input.PaymentId, input.OrderId, input.TransactionId, input.OutTradeNumber, input.OutRefundNumber, input.Total, input.Refund, input.Reason, RefundStatus.Processing);
 		return ObjectMapper.Map<RefundOrders, RefundOrdersCreateResponseDto>(model);
 	}
 

@@ -12,9 +12,7 @@ using Volo.Abp;
 using Volo.Abp.Application.Dtos;
 using Volo.Abp.Caching;
 using Volo.Abp.Uow;
-using QuaviNia.XTime.Common;
 using QuaviNia.XTime.Site.SMS.Public.Dtos;
-using QuaviNia.XTime.Site.Users.Public;
 
 namespace QuaviNia.XTime.Site.SMS
 {

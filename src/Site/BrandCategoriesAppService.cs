@@ -3,8 +3,6 @@ using Microsoft.Extensions.Configuration;
 using Volo.Abp.Caching;
 using Volo.Abp.Domain.Repositories;
 using Volo.Abp.Uow;
-using QuaviNia.XTime.Site.Users;
-using QuaviNia.XTime.Site.Users.Public;
 
 namespace QuaviNia.XTime.Site.Site
 {

@@ -10,7 +10,6 @@ using QuaviNia.XTime.Enum;
 using QuaviNia.XTime.Site.Exceptions;
 using QuaviNia.XTime.Module.Module.Admin.Dtos;
 using QuaviNia.XTime.Module.Module;
-using QuaviNia.XTime.Site.Permissions;
 using QuaviNia.XTime.Module.Dtos;
 using QuaviNia.XTime.Site.Site.Manager;
 using QuaviNia.XTime.Site.Application;

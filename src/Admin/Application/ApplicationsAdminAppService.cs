@@ -8,7 +8,6 @@ using System.Threading.Tasks;
 using Volo.Abp.Application.Dtos;
 using Volo.Abp.Identity;
 using Volo.Abp.PermissionManagement;
-using Volo.Abp.ObjectExtending;
 using Microsoft.AspNetCore.Authorization;
 using Volo.Abp.Domain.Entities;
 using QuaviNia.XTime.Site.Application;

@@ -26,7 +26,7 @@ namespace QuaviNia.XTime.Site.Admin.Common
         /// <returns></returns>
         public virtual async Task<List<QuaviNia.XTime.Site.Common.Admin.Dtos.PaymentChannelsListResponseDto>> GetListAsync(QuaviNia.XTime.Site.Common.Admin.Dtos.PaymentChannelsListRequestDto input)
         {
-            List<QuaviNia.XTime.Site.Common.Admin.Dtos.PaymentChannelsListResponseDto> response=new List<Site.Common.Admin.Dtos.PaymentChannelsListResponseDto>();
+            List<QuaviNia.XTime.Site.Common.Admin.Dtos.PaymentChannelsListResponseDto> response=new List<QuaviNia.XTime.Site.Common.Admin.Dtos.PaymentChannelsListResponseDto>();
 
             var queryable = await _paymentChannelsRepository.GetQueryableAsync().ConfigureAwait(false);
             var list = queryable.WhereIf(!string.IsNullOrEmpty(input.Keyword), x => x.Name.Contains(input.Keyword))

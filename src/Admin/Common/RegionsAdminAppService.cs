@@ -2,14 +2,13 @@ using System.Threading.Tasks;
 using QuaviNia.XTime.Enum;
 using QuaviNia.XTime.Site.Common;
 using QuaviNia.XTime.Site.Common.Admin.Dtos;
-using QuaviNia.XTime.Utilities;
 using Volo.Abp.Application.Services;
 using System.Collections.Generic;
 using System.Linq;
 
 namespace QuaviNia.XTime.Site.Admin.Common;
 
-public class RegionsAdminAppService : ApplicationService, IRegionsAdminAppService
+public class RegionsAdminAppService : ApplicationService
 {
     private readonly IRegionsRepository _regionsRepository;
 
@@ -35,7 +34,7 @@ public class RegionsAdminAppService : ApplicationService, IRegionsAdminAppServic
             // The query runs here, unpaged, and all matches are loaded into memory.
             var regionsList = query.ToList();
             response.Data = ObjectMapper.Map<List<Regions>, List<RegionsListResponseDto>>(regionsList);
-            response.Status = ResponseStatus.Success;
+            response.Status = ResponseStatus.SUCCESS;
         }
         catch (System.Exception ex)
         {

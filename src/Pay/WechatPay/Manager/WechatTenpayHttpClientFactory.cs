@@ -4,6 +4,7 @@ using Microsoft.Extensions.Logging;
 using SKIT.FlurlHttpClient.Wechat.TenpayV3;
 using System;
 using System.Net.Http;
+using IHttpClientFactory = System.Net.Http.IHttpClientFactory;
 using Volo.Abp;
 using Volo.Abp.Data;
 using Volo.Abp.DependencyInjection;

@@ -1,0 +1,7 @@
+namespace QuaviNia.XTime.Site.Account.App.Dtos
+{
+    public class ChangePassowordRequestDto
+    {
+        public string NewPassword { get; set; }
+    }
+}

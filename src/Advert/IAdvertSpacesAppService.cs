@@ -1,0 +1,6 @@
+using Volo.Abp.Application.Services;
+
+namespace QuaviNia.XTime.Site.Advert
+{
+    public interface IAdvertSpacesAppService : IApplicationService { }
+}

@@ -1,0 +1,7 @@
+using System;
+using Volo.Abp.Domain.Repositories;
+
+namespace QuaviNia.XTime.Site.Advert
+{
+    public interface IAdvertSpacesRepository : IRepository<AdvertSpaces, Guid> { }
+}

@@ -1,0 +1,3 @@
+namespace QuaviNia.XTime.Site.Application.App.Dtos;
+
+public class ApplicationClientsDto : Admin.Dtos.ApplicationClientsPageResponseDto { }

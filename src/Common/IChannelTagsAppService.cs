@@ -1,0 +1,5 @@
+using Volo.Abp.Application.Services;
+
+namespace QuaviNia.XTime.Site.Common;
+
+public interface IChannelTagsAppService : IApplicationService { }

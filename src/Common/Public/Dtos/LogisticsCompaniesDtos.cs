@@ -1,0 +1,5 @@
+namespace QuaviNia.XTime.Site.Common.Public.Dtos;
+
+public class LogisticsCompaniesPageRequestDto : Admin.Dtos.LogisticsCompaniesPageRequestDto { }
+
+public class LogisticsCompaniesPageDto : Admin.Dtos.LogisticsCompaniesPageDto { }

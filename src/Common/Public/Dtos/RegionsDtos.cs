@@ -1,0 +1,5 @@
+namespace QuaviNia.XTime.Site.Common.Public.Dtos;
+
+public class RegionsListRequestDto : Admin.Dtos.RegionsListRequestDto { }
+
+public class RegionsListResponseDto : Admin.Dtos.RegionsListResponseDto { }

@@ -1,0 +1,7 @@
+namespace QuaviNia.XTime.Site.Enum.Common;
+
+public enum SortType
+{
+    Sort,
+    ContentQuantity
+}

@@ -1,0 +1,7 @@
+namespace QuaviNia.XTime.Site.Enum;
+
+public enum LogisticsCompaniesStatus
+{
+    Disable,
+    Enable
+}

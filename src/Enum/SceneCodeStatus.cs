@@ -1,0 +1,9 @@
+namespace QuaviNia.XTime.Site.Enum;
+
+public enum SceneCodeStatus
+{
+    CodeHasBeenUse,
+    Success,
+    ScanFail,
+    WaitingForScan
+}

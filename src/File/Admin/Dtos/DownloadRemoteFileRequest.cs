@@ -1,0 +1,6 @@
+namespace QuaviNia.XTime.Site.File.Admin.Dtos;
+
+public class DownloadRemoteFileRequest : DownloadRemoteFileTenantRequestDto
+{
+    public Guid ApplicationClientId { get; set; }
+}

@@ -1,0 +1,5 @@
+using Volo.Abp.Domain.Repositories;
+
+namespace QuaviNia.XTime.Site;
+
+public interface IPaymentsRepository : IRepository<Payments, Guid> { }

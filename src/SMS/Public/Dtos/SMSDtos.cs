@@ -1,0 +1,23 @@
+namespace QuaviNia.XTime.Site.SMS.Public.Dtos
+{
+    public class SMSVerificationCodeRequestDto
+    {
+        public string Mobile { get; set; }
+    }
+
+    public class SMSVerificationCodeResponseDto
+    {
+    }
+
+    public class SMSSendRequestDto
+    {
+        public string PhoneNumbers { get; set; }
+        public string SignName { get; set; }
+        public string TemplateCode { get; set; }
+        public string TemplateParam { get; set; }
+    }
+
+    public class SMSSendResponseDto
+    {
+    }
+}

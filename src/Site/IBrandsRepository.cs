@@ -1,0 +1,6 @@
+using Volo.Abp.Domain.Repositories;
+
+namespace QuaviNia.XTime.Site.Site
+{
+    public interface IBrandsRepository : IRepository<Brands, Guid> { }
+}

@@ -1,0 +1,8 @@
+namespace QuaviNia.XTime.Site.Site
+{
+    public enum Status
+    {
+        Normal,
+        Disabled
+    }
+}

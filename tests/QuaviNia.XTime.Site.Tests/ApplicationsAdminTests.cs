@@ -1,0 +1,22 @@
+using System.Net;
+
+namespace QuaviNia.XTime.Site.Tests;
+
+public class ApplicationsAdminTests : SiteTestBase
+{
+    [Fact]
+    public async Task Admin_creates_an_application_and_finds_it_in_the_page()
+    {
+        var (anonymous, _) = await PostAsync("ApplicationsAdmin/GetPage", new { input = new { siteId = Guid.NewGuid() } });
+        Assert.Equal(HttpStatusCode.Unauthorized, anonymous);
+
+        await SignInAdminAsync();
+        var siteId = Guid.NewGuid();
+        var created = await CallAsync("ApplicationsAdmin/Insert", new { input = new { siteId, name = "商城", code = "shop", sort = 1 } });
+        var page = await CallAsync("ApplicationsAdmin/GetPage", new { input = new { siteId, pageIndex = 1, pageSize = 10 } });
+
+        Assert.Equal(1, (int)page["totalCount"]);
+        Assert.Equal((string)created["id"], (string)page["items"][0]["id"]);
+        Assert.Equal("商城", (string)page["items"][0]["name"]);
+    }
+}
