@@ -19,4 +19,12 @@ public class ApplicationsAdminTests : SiteTestBase
         Assert.Equal((string)created["id"], (string)page["items"][0]["id"]);
         Assert.Equal("商城", (string)page["items"][0]["name"]);
     }
+
+    [Fact]
+    public async Task A_user_without_the_permission_is_refused()
+    {
+        var user = await SignInBySmsAsync("13900000001");
+        var (status, _) = await PostAsync("ApplicationsAdmin/GetPage", new { input = new { siteId = Guid.NewGuid() } }, user);
+        Assert.Equal(HttpStatusCode.Forbidden, status);
+    }
 }

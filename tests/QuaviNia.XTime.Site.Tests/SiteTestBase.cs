@@ -40,6 +40,16 @@ public abstract class SiteTestBase : IDisposable
         return client;
     }
 
+    /// <summary>Signs a phone in by SMS code on a client of its own; the user is made on first use.</summary>
+    protected async Task<HttpClient> SignInBySmsAsync(string phone)
+    {
+        var client = Factory.CreateClient();
+        await CallAsync("SMSPublic/GetVerificationCode", new { input = new { mobile = phone } }, client);
+        var code = (string)JObject.Parse(AlibabaCloud.SDK.Dysmsapi20170525.Client.SentMessages.Last(m => m.PhoneNumbers == phone).TemplateParam)["code"];
+        await CallAsync("account/login-sms", new { phone, code, inviter = "" }, client);
+        return client;
+    }
+
     protected async Task<(HttpStatusCode Status, JToken Body)> PostAsync(string route, object body = null, HttpClient client = null)
     {
         var content = new StringContent(JsonConvert.SerializeObject(body ?? new { }), Encoding.UTF8, "application/json");
