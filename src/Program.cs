@@ -48,7 +48,7 @@ foreach (var appService in services.Where(s => s.Value.Name.EndsWith("AppService
 }
 var jsonSettings = new JsonSerializerSettings { ContractResolver = new CamelCasePropertyNamesContractResolver(), ReferenceLoopHandling = ReferenceLoopHandling.Ignore };
 
-foreach (var service in services.Values)
+foreach (var service in services.Values.Distinct())
 {
     foreach (var method in ServedMethods(service).Where(m => m.GetCustomAttribute<HttpGetAttribute>() != null && m.GetCustomAttribute<RouteAttribute>() != null))
     {
@@ -74,7 +74,7 @@ app.MapPost("/api/{service}/{method}", async (HttpContext http, string service, 
     {
         return Error(404, "NotFound", $"No method {service}/{method}");
     }
-    return await ServeAsync(http, serviceType, candidates.OrderByDescending(m => Score(m, body)).First(), body);
+    return await ServeAsync(http, serviceType, candidates.OrderByDescending(m => Score(m, body)).ThenBy(m => Unsent(m, body)).First(), body);
 });
 
 // Sign-in stand-in: the grant service finds the user, CreateUserPrincipal makes the principal, a cookie holds it.
@@ -112,6 +112,13 @@ static int Score(MethodInfo method, JObject body)
     return score;
 }
 
+// Breaks a tie between overloads: the one whose DTOs have the fewest members that the body leaves out.
+static int Unsent(MethodInfo method, JObject body)
+{
+    return method.GetParameters().Sum(p => body.GetValue(p.Name!, StringComparison.OrdinalIgnoreCase) is JObject dto
+        ? p.ParameterType.GetProperties().Count(x => dto.GetValue(x.Name, StringComparison.OrdinalIgnoreCase) == null) : 0);
+}
+
 async Task<IResult> ServeAsync(HttpContext http, Type serviceType, MethodInfo method, JObject body, Func<HttpContext, object, Task<IResult>>? onResult = null)
 {
     try
@@ -139,9 +146,18 @@ async Task<IResult> ServeAsync(HttpContext http, Type serviceType, MethodInfo me
         foreach (var parameter in method.GetParameters())
         {
             var token = body.GetValue(parameter.Name!, StringComparison.OrdinalIgnoreCase);
-            var value = token != null && token.Type != JTokenType.Null ? token.ToObject(parameter.ParameterType, serializer)
-                : parameter.HasDefaultValue ? parameter.DefaultValue
-                : parameter.ParameterType.IsValueType ? Activator.CreateInstance(parameter.ParameterType) : null;
+            object? value;
+            try
+            {
+                value = token != null && token.Type != JTokenType.Null ? token.ToObject(parameter.ParameterType, serializer)
+                    : parameter.HasDefaultValue ? parameter.DefaultValue
+                    : parameter.ParameterType.IsValueType ? Activator.CreateInstance(parameter.ParameterType) : null;
+            }
+            catch (Exception e) when (e is JsonException or FormatException or ArgumentException)
+            {
+                errors.Add(new ValidationResult($"{parameter.Name}: {e.Message}"));
+                continue;
+            }
             Validator.TryValidateValue(value!, new ValidationContext(body) { MemberName = parameter.Name, DisplayName = parameter.Name! }, errors, parameter.GetCustomAttributes<ValidationAttribute>());
             if (value != null && parameter.ParameterType.IsClass && parameter.ParameterType != typeof(string))
             {

@@ -1,4 +1,3 @@
-using System;
 using QuaviNia.XTime.Site.Advert.Admin.Dtos;
 using Volo.Abp.Application.Dtos;
 using Volo.Abp.Application.Services;

@@ -1,4 +1,3 @@
-using System;
 using Volo.Abp.Domain.Repositories;
 
 namespace QuaviNia.XTime.Site.Advert

@@ -1,24 +1,9 @@
-using Volo.Abp.Domain.Entities.Auditing;
-using QuaviNia.XTime.Site.Enum.User;
-
 namespace QuaviNia.XTime.Site.User;
 /// <summary>
 /// 用户资金日志
 /// </summary>
-public class UserCapitalLogs : CreationAuditedEntity<Guid>
+public class UserCapitalLogs : UserLogs
 {
-    public Guid AccountId { get; set; }
-    public Guid SiteId { get; set; }
-    /// <summary>
-    /// 频道Id（无频道为 Guid.Empty）
-    /// </summary>
-    public Guid ChannelPageId { get; set; }
     public decimal OriginalCapital { get; set; }
     public decimal CurrentCapital { get; set; }
-    public UserLogFlowType FlowType { get; set; }
-    public UserLogOperationType OperationType { get; set; }
-    public DateTime OperationTime { get; set; }
-    public string RemarkWord { get; set; }
-    public UserLogReviewStatus ReviewStatus { get; set; }
-    public string Reviewer { get; set; }
 }

@@ -12,16 +12,9 @@ public class CreatePayTransactionJsapiRequest
 
     public static class Types
     {
-        public class Amount
-        {
-            public int Total { get; set; }
-            public string Currency { get; set; }
-        }
+        public class Amount : Events.TransactionResource.Types.Amount { }
 
-        public class Payer
-        {
-            public string OpenId { get; set; }
-        }
+        public class Payer : Events.TransactionResource.Types.Payer { }
     }
 }
 
@@ -63,16 +56,9 @@ public class GetPayTransactionByOutTradeNumberResponse : WechatTenpayResponse
 
     public static class Types
     {
-        public class Payer
-        {
-            public string OpenId { get; set; }
-        }
+        public class Payer : Events.TransactionResource.Types.Payer { }
 
-        public class Amount
-        {
-            public int Total { get; set; }
-            public string Currency { get; set; }
-        }
+        public class Amount : Events.TransactionResource.Types.Amount { }
 
         public class Scene
         {
@@ -106,11 +92,7 @@ public class CreateRefundDomesticRefundRequest
 
     public static class Types
     {
-        public class Amount
-        {
-            public int Total { get; set; }
-            public int Refund { get; set; }
-        }
+        public class Amount : Events.RefundResource.Types.Amount { }
     }
 }
 
@@ -140,17 +122,9 @@ public class GetRefundDomesticRefundByOutRefundNumberResponse : WechatTenpayResp
 
     public static class Types
     {
-        public class Amount
-        {
-            public int Total { get; set; }
-            public int Refund { get; set; }
-        }
+        public class Amount : Events.RefundResource.Types.Amount { }
 
-        public class Promotion
-        {
-            public string PromotionId { get; set; }
-            public int Amount { get; set; }
-        }
+        public class Promotion : GetPayTransactionByOutTradeNumberResponse.Types.Promotion { }
     }
 }
 

@@ -1,4 +1,3 @@
-using System;
 using QuaviNia.XTime.Site.Application;
 using QuaviNia.XTime.Site.Exceptions;
 using Volo.Abp.Domain.Services;

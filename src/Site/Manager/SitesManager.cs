@@ -20,9 +20,6 @@ namespace QuaviNia.XTime.Site.Site.Manager
                 companyEmail, qq, weChat, copyright, seoTitle, seoKeyword, seoDescription, status, sort));
         }
 
-        /// <summary>
-        /// Loads the site and changes it; throws DataNotExistsErrorException when it is missing.
-        /// </summary>
         public virtual async Task<Sites> UpdateAsync(Guid id, string name, string code, string title, string domain, string synopsis, string logo,
             string companyName, string companyAddress, string companyTel, string companyEmail, string qq, string weChat, string copyright,
             string seoTitle, string seoKeyword, string seoDescription, Status status, int sort)

@@ -9,7 +9,7 @@ public static class JsonHelper
 {
     public static string SerializeObject(object value)
     {
-        return JsonConvert.SerializeObject(value);
+        return value == null ? null : JsonConvert.SerializeObject(value);
     }
 
     public static T Deserialize<T>(string value)

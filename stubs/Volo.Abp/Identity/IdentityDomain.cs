@@ -1,6 +1,7 @@
 // Stand-in for Volo.Abp.Identity (domain): user and role managers, the role repository, the EF model and the module.
 using Microsoft.AspNetCore.Identity;
 using Microsoft.EntityFrameworkCore;
+using Microsoft.EntityFrameworkCore.ChangeTracking;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Options;
@@ -80,7 +81,9 @@ namespace Volo.Abp.Identity.EntityFrameworkCore
             {
                 b.Property(u => u.ExtraProperties).HasConversion(
                     d => JsonConvert.SerializeObject(d),
-                    s => JsonConvert.DeserializeObject<ExtraPropertyDictionary>(s));
+                    s => JsonConvert.DeserializeObject<ExtraPropertyDictionary>(s),
+                    new ValueComparer<ExtraPropertyDictionary>((x, y) => JsonConvert.SerializeObject(x) == JsonConvert.SerializeObject(y),
+                        d => JsonConvert.SerializeObject(d).GetHashCode(), d => JsonConvert.DeserializeObject<ExtraPropertyDictionary>(JsonConvert.SerializeObject(d))));
                 b.HasMany(u => u.Roles).WithOne().HasForeignKey(x => x.UserId);
                 b.HasMany(u => u.Logins).WithOne().HasForeignKey(x => x.UserId);
                 b.Navigation(u => u.Roles).AutoInclude();

@@ -1,53 +1,69 @@
 // Stand-in for Volo.Abp.Identity (stores): ASP.NET Core Identity user and role stores over EF Core (the host's DbContext).
 using Microsoft.AspNetCore.Identity;
 using Microsoft.EntityFrameworkCore;
+using Volo.Abp.Domain.Entities;
 
 namespace Volo.Abp.Identity
 {
-    public class IdentityUserStore : IUserPasswordStore<IdentityUser>, IUserRoleStore<IdentityUser>, IUserLoginStore<IdentityUser>
+    /// <summary>Create, update, delete and find by id of a user or role over the host's DbContext.</summary>
+    public abstract class EfCoreIdentityStore<TEntity> where TEntity : class, IEntity<Guid>
     {
-        private readonly DbContext _db;
+        protected readonly DbContext _db;
 
-        public IdentityUserStore(DbContext db)
+        protected EfCoreIdentityStore(DbContext db)
         {
             _db = db;
         }
 
-        private IQueryable<IdentityUser> Users => _db.Set<IdentityUser>();
-
-        private async Task<IdentityResult> SaveAsync(CancellationToken ct)
+        protected async Task<IdentityResult> SaveAsync(CancellationToken ct)
         {
             await _db.SaveChangesAsync(ct);
             return IdentityResult.Success;
         }
 
-        private Task<IdentityRole> FindRoleAsync(string normalizedRoleName, CancellationToken ct)
-            => _db.Set<IdentityRole>().FirstOrDefaultAsync(r => r.NormalizedName == normalizedRoleName, ct);
-
-        public Task<IdentityResult> CreateAsync(IdentityUser user, CancellationToken ct)
+        public virtual Task<IdentityResult> CreateAsync(TEntity entity, CancellationToken ct)
         {
-            user.CreationTime = DateTime.Now;
-            _db.Add(user);
+            _db.Add(entity);
             return SaveAsync(ct);
         }
 
-        public Task<IdentityResult> UpdateAsync(IdentityUser user, CancellationToken ct)
+        public Task<IdentityResult> UpdateAsync(TEntity entity, CancellationToken ct)
         {
-            if (_db.Entry(user).State == EntityState.Detached)
+            if (_db.Entry(entity).State == EntityState.Detached)
             {
-                _db.Update(user);
+                _db.Update(entity);
             }
             return SaveAsync(ct);
         }
 
-        public Task<IdentityResult> DeleteAsync(IdentityUser user, CancellationToken ct)
+        public Task<IdentityResult> DeleteAsync(TEntity entity, CancellationToken ct)
         {
-            _db.Remove(user);
+            _db.Remove(entity);
             return SaveAsync(ct);
         }
 
-        public Task<IdentityUser> FindByIdAsync(string userId, CancellationToken ct)
-            => Guid.TryParse(userId, out var id) ? Users.FirstOrDefaultAsync(u => u.Id == id, ct) : Task.FromResult<IdentityUser>(null);
+        public Task<TEntity> FindByIdAsync(string entityId, CancellationToken ct)
+            => Guid.TryParse(entityId, out var id) ? _db.Set<TEntity>().FirstOrDefaultAsync(e => e.Id == id, ct) : Task.FromResult<TEntity>(null);
+
+        public void Dispose() { }
+    }
+
+    public class IdentityUserStore : EfCoreIdentityStore<IdentityUser>, IUserPasswordStore<IdentityUser>, IUserRoleStore<IdentityUser>, IUserLoginStore<IdentityUser>
+    {
+        public IdentityUserStore(DbContext db) : base(db)
+        {
+        }
+
+        private IQueryable<IdentityUser> Users => _db.Set<IdentityUser>();
+
+        private Task<IdentityRole> FindRoleAsync(string normalizedRoleName, CancellationToken ct)
+            => _db.Set<IdentityRole>().FirstOrDefaultAsync(r => r.NormalizedName == normalizedRoleName, ct);
+
+        public override Task<IdentityResult> CreateAsync(IdentityUser user, CancellationToken ct)
+        {
+            user.CreationTime = DateTime.Now;
+            return base.CreateAsync(user, ct);
+        }
 
         public Task<IdentityUser> FindByNameAsync(string normalizedUserName, CancellationToken ct)
             => Users.FirstOrDefaultAsync(u => u.NormalizedUserName == normalizedUserName, ct);
@@ -134,48 +150,13 @@ namespace Volo.Abp.Identity
 
         public Task<IdentityUser> FindByLoginAsync(string loginProvider, string providerKey, CancellationToken ct)
             => Users.FirstOrDefaultAsync(u => u.Logins.Any(l => l.LoginProvider == loginProvider && l.ProviderKey == providerKey), ct);
-
-        public void Dispose() { }
     }
 
-    public class IdentityRoleStore : IRoleStore<IdentityRole>
+    public class IdentityRoleStore : EfCoreIdentityStore<IdentityRole>, IRoleStore<IdentityRole>
     {
-        private readonly DbContext _db;
-
-        public IdentityRoleStore(DbContext db)
+        public IdentityRoleStore(DbContext db) : base(db)
         {
-            _db = db;
         }
-
-        private async Task<IdentityResult> SaveAsync(CancellationToken ct)
-        {
-            await _db.SaveChangesAsync(ct);
-            return IdentityResult.Success;
-        }
-
-        public Task<IdentityResult> CreateAsync(IdentityRole role, CancellationToken ct)
-        {
-            _db.Add(role);
-            return SaveAsync(ct);
-        }
-
-        public Task<IdentityResult> UpdateAsync(IdentityRole role, CancellationToken ct)
-        {
-            if (_db.Entry(role).State == EntityState.Detached)
-            {
-                _db.Update(role);
-            }
-            return SaveAsync(ct);
-        }
-
-        public Task<IdentityResult> DeleteAsync(IdentityRole role, CancellationToken ct)
-        {
-            _db.Remove(role);
-            return SaveAsync(ct);
-        }
-
-        public Task<IdentityRole> FindByIdAsync(string roleId, CancellationToken ct)
-            => Guid.TryParse(roleId, out var id) ? _db.Set<IdentityRole>().FirstOrDefaultAsync(r => r.Id == id, ct) : Task.FromResult<IdentityRole>(null);
 
         public Task<IdentityRole> FindByNameAsync(string normalizedRoleName, CancellationToken ct)
             => _db.Set<IdentityRole>().FirstOrDefaultAsync(r => r.NormalizedName == normalizedRoleName, ct);
@@ -197,7 +178,5 @@ namespace Volo.Abp.Identity
             role.NormalizedName = normalizedName;
             return Task.CompletedTask;
         }
-
-        public void Dispose() { }
     }
 }

@@ -1,4 +1,3 @@
-using System;
 using Volo.Abp.Application.Dtos;
 
 namespace QuaviNia.XTime.Site.Advert.Admin.Dtos

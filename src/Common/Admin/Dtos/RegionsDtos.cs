@@ -1,8 +1,5 @@
 namespace QuaviNia.XTime.Site.Common.Admin.Dtos;
 
-/// <summary>
-/// Zero or empty means no filter
-/// </summary>
 public class RegionsListRequestDto
 {
     public int ParentId { get; set; }

@@ -46,11 +46,8 @@ namespace QuaviNia.XTime.Site.Site.Admin.Dtos
 
     public class BrandsDeleteResponseDto { }
 
-    public class BrandsPageRequestDto : PagedRequestDto
+    public class BrandsPageRequestDto : Public.Dtos.BrandsPageRequestDto
     {
-        public Guid ChannelId { get; set; }
         public int? Status { get; set; }
-        public string Initial { get; set; }
-        public string Keyword { get; set; }
     }
 }

@@ -1,21 +1,8 @@
-using QuaviNia.XTime.Site.Enum.User;
-
 namespace QuaviNia.XTime.Site.User.App.Dtos;
 public class UserPointsLogsPageRequestDto : PagedRequestDto { }
 
-public class UserPointsLogsPageDto
+public class UserPointsLogsPageDto : UserLogsPageDto
 {
-    public Guid Id { get; set; }
-    public Guid AccountId { get; set; }
-    public string SiteName { get; set; }
-    public string ChannelPageName { get; set; }
     public decimal OriginalPoints { get; set; }
     public decimal CurrentPoints { get; set; }
-    public UserLogFlowType FlowType { get; set; }
-    public UserLogOperationType OperationType { get; set; }
-    public DateTime OperationTime { get; set; }
-    public string RemarkWord { get; set; }
-    public UserLogReviewStatus ReviewStatus { get; set; }
-    public string Reviewer { get; set; }
-    public DateTime CreationTime { get; set; }
 }

@@ -2,9 +2,6 @@ using Microsoft.Extensions.Caching.Distributed;
 
 namespace QuaviNia.XTime.Caching.Extension;
 
-/// <summary>
-/// String cache by key
-/// </summary>
 public interface IRedisDistributedExtension
 {
     Task<string> GetStringAsync(string key);
