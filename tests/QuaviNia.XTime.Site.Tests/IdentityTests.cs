@@ -63,7 +63,7 @@ public class IdentityTests : SiteTestBase
             Assert.Equal((string)body["id"], user.Id.ToString());
             Assert.True(user.PhoneNumberConfirmed);
             Assert.Equal(roleId, Assert.Single(user.Roles).RoleId);
-            Assert.Equal(user.Id.ToString(), user.GetProperty<string>("UnionId"));
+            Assert.Equal(user.Id.ToString(), user.ExtraProperties["UnionId"]);
         });
         Assert.Equal(HttpStatusCode.OK, (await LoginAsync(phone, "Pass1")).Status);
     }

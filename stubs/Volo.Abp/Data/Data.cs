@@ -21,18 +21,10 @@ namespace Volo.Abp.Data
             source.ExtraProperties[name] = value;
             return source;
         }
-
-        public static TProperty GetProperty<TProperty>(this IHasExtraProperties source, string name, TProperty defaultValue = default)
-        {
-            return source.ExtraProperties.TryGetValue(name, out var value) && value != null
-                ? (TProperty)Convert.ChangeType(value.ToString(), typeof(TProperty))
-                : defaultValue;
-        }
     }
 
     public interface IDataFilter
     {
-        IDisposable Enable<TFilter>() where TFilter : class;
         IDisposable Disable<TFilter>() where TFilter : class;
         bool IsEnabled<TFilter>() where TFilter : class;
     }
@@ -41,17 +33,13 @@ namespace Volo.Abp.Data
     {
         private static readonly AsyncLocal<ImmutableHashSet<Type>> Disabled = new();
 
-        public IDisposable Enable<TFilter>() where TFilter : class => Set(typeof(TFilter), false);
-
-        public IDisposable Disable<TFilter>() where TFilter : class => Set(typeof(TFilter), true);
-
-        public bool IsEnabled<TFilter>() where TFilter : class => Disabled.Value == null || !Disabled.Value.Contains(typeof(TFilter));
-
-        private static IDisposable Set(Type filter, bool disabled)
+        public IDisposable Disable<TFilter>() where TFilter : class
         {
             var parent = Disabled.Value ?? ImmutableHashSet<Type>.Empty;
-            Disabled.Value = disabled ? parent.Add(filter) : parent.Remove(filter);
+            Disabled.Value = parent.Add(typeof(TFilter));
             return new DisposeAction(() => Disabled.Value = parent);
         }
+
+        public bool IsEnabled<TFilter>() where TFilter : class => Disabled.Value == null || !Disabled.Value.Contains(typeof(TFilter));
     }
 }

@@ -8,49 +8,31 @@ namespace Volo.Abp.Application.Dtos
         public TKey Id { get; set; }
     }
 
-    public class ListResultDto<T>
+    public class PagedResultDto<T>
     {
+        public long TotalCount { get; set; }
+
         public IReadOnlyList<T> Items { get; set; } = new List<T>();
 
-        public ListResultDto() { }
+        public PagedResultDto() { }
 
-        public ListResultDto(IReadOnlyList<T> items)
+        public PagedResultDto(long totalCount, IReadOnlyList<T> items)
         {
+            TotalCount = totalCount;
             Items = items;
         }
     }
 
-    public class PagedResultDto<T> : ListResultDto<T>
-    {
-        public long TotalCount { get; set; }
-
-        public PagedResultDto() { }
-
-        public PagedResultDto(long totalCount, IReadOnlyList<T> items) : base(items)
-        {
-            TotalCount = totalCount;
-        }
-    }
-
-    public interface ILimitedResultRequest
+    public interface IPagedResultRequest
     {
         int MaxResultCount { get; set; }
-    }
-
-    public interface IPagedResultRequest : ILimitedResultRequest
-    {
         int SkipCount { get; set; }
     }
 
-    public class PagedResultRequestDto : IPagedResultRequest
+    public class PagedAndSortedResultRequestDto : IPagedResultRequest
     {
         public virtual int MaxResultCount { get; set; } = 10;
         public virtual int SkipCount { get; set; }
-    }
-
-    public class PagedAndSortedResultRequestDto : PagedResultRequestDto
-    {
-        public virtual string Sorting { get; set; }
     }
 }
 

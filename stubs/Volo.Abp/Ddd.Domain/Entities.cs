@@ -20,13 +20,7 @@ namespace Volo.Abp.Domain.Entities
         }
     }
 
-    public abstract class BasicAggregateRoot<TKey> : Entity<TKey>
-    {
-        protected BasicAggregateRoot() { }
-        protected BasicAggregateRoot(TKey id) : base(id) { }
-    }
-
-    public abstract class AggregateRoot<TKey> : BasicAggregateRoot<TKey>
+    public abstract class AggregateRoot<TKey> : Entity<TKey>
     {
         protected AggregateRoot() { }
         protected AggregateRoot(TKey id) : base(id) { }
@@ -56,40 +50,17 @@ namespace Volo.Abp.Domain.Entities.Auditing
     public abstract class CreationAuditedEntity<TKey> : Entity<TKey>, IHasCreationTime
     {
         public virtual DateTime CreationTime { get; set; }
-        public virtual Guid? CreatorId { get; set; }
-        protected CreationAuditedEntity() { }
-        protected CreationAuditedEntity(TKey id) : base(id) { }
-    }
-
-    public abstract class AuditedEntity<TKey> : CreationAuditedEntity<TKey>
-    {
-        public virtual DateTime? LastModificationTime { get; set; }
-        public virtual Guid? LastModifierId { get; set; }
-        protected AuditedEntity() { }
-        protected AuditedEntity(TKey id) : base(id) { }
-    }
-
-    public abstract class FullAuditedEntity<TKey> : AuditedEntity<TKey>
-    {
-        public virtual bool IsDeleted { get; set; }
-        public virtual Guid? DeleterId { get; set; }
-        public virtual DateTime? DeletionTime { get; set; }
-        protected FullAuditedEntity() { }
-        protected FullAuditedEntity(TKey id) : base(id) { }
     }
 
     public abstract class CreationAuditedAggregateRoot<TKey> : AggregateRoot<TKey>, IHasCreationTime
     {
         public virtual DateTime CreationTime { get; set; }
-        public virtual Guid? CreatorId { get; set; }
         protected CreationAuditedAggregateRoot() { }
         protected CreationAuditedAggregateRoot(TKey id) : base(id) { }
     }
 
     public abstract class AuditedAggregateRoot<TKey> : CreationAuditedAggregateRoot<TKey>
     {
-        public virtual DateTime? LastModificationTime { get; set; }
-        public virtual Guid? LastModifierId { get; set; }
         protected AuditedAggregateRoot() { }
         protected AuditedAggregateRoot(TKey id) : base(id) { }
     }
@@ -97,8 +68,6 @@ namespace Volo.Abp.Domain.Entities.Auditing
     public abstract class FullAuditedAggregateRoot<TKey> : AuditedAggregateRoot<TKey>
     {
         public virtual bool IsDeleted { get; set; }
-        public virtual Guid? DeleterId { get; set; }
-        public virtual DateTime? DeletionTime { get; set; }
         protected FullAuditedAggregateRoot() { }
         protected FullAuditedAggregateRoot(TKey id) : base(id) { }
     }
@@ -108,7 +77,5 @@ namespace Volo.Abp.Domain.Services
 {
     using Volo.Abp.DependencyInjection;
 
-    public interface IDomainService : ITransientDependency { }
-
-    public abstract class DomainService : IDomainService { }
+    public abstract class DomainService : ITransientDependency { }
 }

@@ -29,7 +29,7 @@ namespace Volo.Abp.MultiTenancy
 
         public virtual Guid? Id => Changed.Value != null ? Changed.Value.Item1 : FindTenantId();
 
-        public virtual string Name => Changed.Value != null ? Changed.Value.Item2 : _principalAccessor.Principal?.FindFirst(AbpClaimTypes.TenantName)?.Value;
+        public virtual string Name => Changed.Value?.Item2;
 
         public virtual bool IsAvailable => Id.HasValue;
 

@@ -10,7 +10,6 @@ namespace Volo.Abp.Security.Claims
     {
         public static string UserName { get; set; } = ClaimTypes.Name;
         public static string Name { get; set; } = ClaimTypes.GivenName;
-        public static string SurName { get; set; } = ClaimTypes.Surname;
         public static string UserId { get; set; } = ClaimTypes.NameIdentifier;
         public static string Role { get; set; } = ClaimTypes.Role;
         public static string Email { get; set; } = ClaimTypes.Email;
@@ -18,7 +17,6 @@ namespace Volo.Abp.Security.Claims
         public static string PhoneNumber { get; set; } = "phone_number";
         public static string PhoneNumberVerified { get; set; } = "phone_number_verified";
         public static string TenantId { get; set; } = "tenantid";
-        public static string TenantName { get; set; } = "tenantname";
     }
 
     public interface ICurrentPrincipalAccessor
@@ -43,15 +41,9 @@ namespace Volo.Abp.Users
 {
     public interface ICurrentUser
     {
-        bool IsAuthenticated { get; }
         Guid? Id { get; }
-        string UserName { get; }
-        string Name { get; }
-        string PhoneNumber { get; }
-        string Email { get; }
         Guid? TenantId { get; }
         string[] Roles { get; }
-        Claim FindClaim(string claimType);
     }
 
     public class CurrentUser : ICurrentUser, ITransientDependency
@@ -63,17 +55,10 @@ namespace Volo.Abp.Users
             _principalAccessor = principalAccessor;
         }
 
-        public virtual bool IsAuthenticated => Id.HasValue;
-        public virtual Guid? Id => ToGuid(FindClaim(AbpClaimTypes.UserId)?.Value);
-        public virtual string UserName => FindClaim(AbpClaimTypes.UserName)?.Value;
-        public virtual string Name => FindClaim(AbpClaimTypes.Name)?.Value;
-        public virtual string PhoneNumber => FindClaim(AbpClaimTypes.PhoneNumber)?.Value;
-        public virtual string Email => FindClaim(AbpClaimTypes.Email)?.Value;
-        public virtual Guid? TenantId => ToGuid(FindClaim(AbpClaimTypes.TenantId)?.Value);
+        public virtual Guid? Id => ToGuid(AbpClaimTypes.UserId);
+        public virtual Guid? TenantId => ToGuid(AbpClaimTypes.TenantId);
         public virtual string[] Roles => _principalAccessor.Principal?.FindAll(AbpClaimTypes.Role).Select(c => c.Value).Distinct().ToArray() ?? Array.Empty<string>();
 
-        public virtual Claim FindClaim(string claimType) => _principalAccessor.Principal?.FindFirst(claimType);
-
-        private static Guid? ToGuid(string value) => Guid.TryParse(value, out var id) ? id : null;
+        private Guid? ToGuid(string claimType) => Guid.TryParse(_principalAccessor.Principal?.FindFirst(claimType)?.Value, out var id) ? id : null;
     }
 }
