@@ -48,9 +48,12 @@ foreach (var appService in services.Where(s => s.Value.Name.EndsWith("AppService
 }
 var jsonSettings = new JsonSerializerSettings { ContractResolver = new CamelCasePropertyNamesContractResolver(), ReferenceLoopHandling = ReferenceLoopHandling.Ignore };
 
-foreach (var service in services.Values.Distinct())
+// Each service's served methods, found once at start.
+var served = services.Values.Distinct().ToDictionary(service => service, service => ServedMethods(service).ToList());
+
+foreach (var (service, methods) in served)
 {
-    foreach (var method in ServedMethods(service).Where(m => m.GetCustomAttribute<HttpGetAttribute>() != null && m.GetCustomAttribute<RouteAttribute>() != null))
+    foreach (var method in methods.Where(m => m.GetCustomAttribute<HttpGetAttribute>() != null && m.GetCustomAttribute<RouteAttribute>() != null))
     {
         app.MapGet(method.GetCustomAttribute<RouteAttribute>()!.Template, async (HttpContext http) =>
         {
@@ -67,7 +70,7 @@ app.MapPost("/api/{service}/{method}", async (HttpContext http, string service, 
     {
         return Error(404, "NotFound", $"No service {service}");
     }
-    var candidates = ServedMethods(serviceType)
+    var candidates = served[serviceType]
         .Where(m => string.Equals(m.Name, method, StringComparison.OrdinalIgnoreCase) || string.Equals(m.Name, method + "Async", StringComparison.OrdinalIgnoreCase))
         .ToList();
     if (candidates.Count == 0)

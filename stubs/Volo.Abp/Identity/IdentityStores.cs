@@ -42,6 +42,9 @@ namespace Volo.Abp.Identity
             return SaveAsync(ct);
         }
 
+        protected Task<IdentityRole> FindRoleAsync(string normalizedRoleName, CancellationToken ct)
+            => _db.Set<IdentityRole>().FirstOrDefaultAsync(r => r.NormalizedName == normalizedRoleName, ct);
+
         public Task<TEntity> FindByIdAsync(string entityId, CancellationToken ct)
             => Guid.TryParse(entityId, out var id) ? _db.Set<TEntity>().FirstOrDefaultAsync(e => e.Id == id, ct) : Task.FromResult<TEntity>(null);
 
@@ -55,9 +58,6 @@ namespace Volo.Abp.Identity
         }
 
         private IQueryable<IdentityUser> Users => _db.Set<IdentityUser>();
-
-        private Task<IdentityRole> FindRoleAsync(string normalizedRoleName, CancellationToken ct)
-            => _db.Set<IdentityRole>().FirstOrDefaultAsync(r => r.NormalizedName == normalizedRoleName, ct);
 
         public override Task<IdentityResult> CreateAsync(IdentityUser user, CancellationToken ct)
         {
@@ -158,8 +158,7 @@ namespace Volo.Abp.Identity
         {
         }
 
-        public Task<IdentityRole> FindByNameAsync(string normalizedRoleName, CancellationToken ct)
-            => _db.Set<IdentityRole>().FirstOrDefaultAsync(r => r.NormalizedName == normalizedRoleName, ct);
+        public Task<IdentityRole> FindByNameAsync(string normalizedRoleName, CancellationToken ct) => FindRoleAsync(normalizedRoleName, ct);
 
         public Task<string> GetRoleIdAsync(IdentityRole role, CancellationToken ct) => Task.FromResult(role.Id.ToString());
 
