@@ -38,8 +38,9 @@ await SeedAsync(app.Services, app.Configuration);
 app.UseAuthentication();
 
 var assembly = typeof(SiteApplicationModule).Assembly;
+// The grant service's methods are the token server's in-process calls: it is served only through the sign-in routes below.
 var services = assembly.GetTypes()
-    .Where(type => type.IsInterface && typeof(IApplicationService).IsAssignableFrom(type))
+    .Where(type => type.IsInterface && typeof(IApplicationService).IsAssignableFrom(type) && type != typeof(IGrantPublicAppService))
     .ToDictionary(type => Regex.Replace(type.Name.Substring(1), "AppService$", ""), type => type, StringComparer.OrdinalIgnoreCase);
 // The App side (XxxAppService) is also served as XxxApp, the name the front ends use beside XxxAdmin and XxxPublic.
 foreach (var appService in services.Where(s => s.Value.Name.EndsWith("AppService") && !Regex.IsMatch(s.Key, "(Admin|Public|Host)$")).ToList())

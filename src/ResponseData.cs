@@ -7,7 +7,7 @@ namespace QuaviNia.XTime.Site;
 /// </summary>
 public class ResponseData<T>
 {
-    public ResponseStatus Status { get; set; }
+    public ResponseStatus Status { get; set; } = ResponseStatus.FAIL;
 
     public string Message { get; set; }
 

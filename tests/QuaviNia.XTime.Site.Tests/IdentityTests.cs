@@ -80,6 +80,8 @@ public class IdentityTests : SiteTestBase
         Assert.Equal(HttpStatusCode.Forbidden, wrong);
         Assert.Equal("Site:PasswordError", (string)wrongBody["error"]["code"]);
         Assert.Equal(HttpStatusCode.BadRequest, (await LoginAsync("12345", AdminPassword)).Status);
+        // The grant service is served only through the sign-in routes.
+        Assert.Equal(HttpStatusCode.NotFound, (await PostAsync("GrantPublic/LoginByPhonePassword", new { phone = AdminPhone, password = AdminPassword })).Status);
     }
 
     [Fact]

@@ -176,11 +176,16 @@ public class WechatPayTests : SiteTestBase
         var transfer = await PayAsync(s => s.TransferAsync(appId, request));
         Assert.Equal(platform.SerialNumber, request.WechatpayCertificateSerialNumber);
         Assert.Null(transfer.Data);
-        Assert.Equal("商户号未开通商家转账到零钱", transfer.Message);
+        Assert.Equal((ResponseStatus.FAIL, "商户号未开通商家转账到零钱"), (transfer.Status, transfer.Message));
 
         var batch = await PayAsync(s => s.GetTransferBatchByBatchIdAsync(appId, new()));
         Assert.Null(batch.Data);
-        Assert.Equal("商户号未开通商家转账到零钱", batch.Message);
+        Assert.Equal((ResponseStatus.FAIL, "商户号未开通商家转账到零钱"), (batch.Status, batch.Message));
+
+        // The certificate the transfer fetched still verifies a later notification.
+        var paid = await PayAsync(s => s.TransactionValidAndDecryptMessageAsync(Notification(appId, platform, "TRANSACTION.SUCCESS",
+            new { out_trade_no = "T1", transaction_id = "4200", trade_state = "SUCCESS", amount = new { total = 100 } })));
+        Assert.Equal((ResponseStatus.SUCCESS, "T1"), (paid.Status, paid.Data?.OutTradeNumber));
     }
 
     [Fact]

@@ -915,6 +915,7 @@ namespace QuaviNia.XTime.Site.Pay.WechatPay
                     var queryCertificatesResponse = await client.ExecuteQueryCertificatesAsync(request).ConfigureAwait(false);
                     if (queryCertificatesResponse.IsSuccessful())
                     {
+                        queryCertificatesResponse = client.DecryptResponseSensitiveProperty(queryCertificatesResponse);
                         foreach (var certificate in queryCertificatesResponse.CertificateList)
                         {
                             client.PlatformCertificateManager.AddEntry(new CertificateEntry(certificate));
