@@ -82,11 +82,12 @@ app.MapPost("/api/{service}/{method}", async (HttpContext http, string service, 
 });
 
 // Sign-in stand-in: the grant service finds the user, CreateUserPrincipal makes the principal, a cookie holds it.
-app.MapPost("/api/account/login", async (HttpContext http) =>
-    await (await ServeAsync(http, typeof(IGrantPublicAppService), typeof(GrantPublicAppService).GetMethod(nameof(GrantPublicAppService.LoginByPhonePassword))!, await ReadBodyAsync(http), SignInAsync)).ExecuteAsync(http));
-
-app.MapPost("/api/account/login-sms", async (HttpContext http) =>
-    await (await ServeAsync(http, typeof(IGrantPublicAppService), typeof(GrantPublicAppService).GetMethod(nameof(GrantPublicAppService.GetUserForSMS))!, await ReadBodyAsync(http), SignInAsync)).ExecuteAsync(http));
+foreach (var (route, name) in new[] { ("login", nameof(GrantPublicAppService.LoginByPhonePassword)), ("login-sms", nameof(GrantPublicAppService.GetUserForSMS)) })
+{
+    var signIn = typeof(GrantPublicAppService).GetMethod(name)!;
+    app.MapPost($"/api/account/{route}", async (HttpContext http) =>
+        await (await ServeAsync(http, typeof(IGrantPublicAppService), signIn, await ReadBodyAsync(http), SignInAsync)).ExecuteAsync(http));
+}
 
 app.Run();
 
