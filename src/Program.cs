@@ -67,6 +67,10 @@ foreach (var (service, methods) in served)
 app.MapPost("/api/{service}/{method}", async (HttpContext http, string service, string method) =>
 {
     var body = await ReadBodyAsync(http);
+    if (body == null)
+    {
+        return Error(400, "Validation", "The body is not a JSON object.");
+    }
     if (!services.TryGetValue(service, out var serviceType))
     {
         return Error(404, "NotFound", $"No service {service}");
@@ -85,8 +89,8 @@ app.MapPost("/api/{service}/{method}", async (HttpContext http, string service, 
 foreach (var (route, name) in new[] { ("login", nameof(GrantPublicAppService.LoginByPhonePassword)), ("login-sms", nameof(GrantPublicAppService.GetUserForSMS)) })
 {
     var signIn = typeof(GrantPublicAppService).GetMethod(name)!;
-    app.MapPost($"/api/account/{route}", async (HttpContext http) =>
-        await (await ServeAsync(http, typeof(IGrantPublicAppService), signIn, await ReadBodyAsync(http), SignInAsync)).ExecuteAsync(http));
+    app.MapPost($"/api/account/{route}", async (HttpContext http) => await ReadBodyAsync(http) is { } body
+        ? await ServeAsync(http, typeof(IGrantPublicAppService), signIn, body, SignInAsync) : Error(400, "Validation", "The body is not a JSON object."));
 }
 
 app.Run();
@@ -163,6 +167,10 @@ async Task<IResult> ServeAsync(HttpContext http, Type serviceType, MethodInfo me
                 errors.Add(new ValidationResult($"{parameter.Name}: {e.Message}"));
                 continue;
             }
+            if (value == null && !parameter.HasDefaultValue && parameter.ParameterType.IsClass && parameter.ParameterType != typeof(string))
+            {
+                errors.Add(new ValidationResult($"{parameter.Name} is required."));
+            }
             Validator.TryValidateValue(value!, new ValidationContext(body) { MemberName = parameter.Name, DisplayName = parameter.Name! }, errors, parameter.GetCustomAttributes<ValidationAttribute>());
             if (value != null && parameter.ParameterType.IsClass && parameter.ParameterType != typeof(string))
             {
@@ -228,10 +236,18 @@ static IResult Error(int status, string code, string message)
     return Results.Json(new { error = new { code, message } }, statusCode: status);
 }
 
-static async Task<JObject> ReadBodyAsync(HttpContext http)
+// Null when the body is not a JSON object.
+static async Task<JObject?> ReadBodyAsync(HttpContext http)
 {
     var text = await new StreamReader(http.Request.Body).ReadToEndAsync();
-    return string.IsNullOrWhiteSpace(text) ? new JObject() : JObject.Parse(text);
+    try
+    {
+        return string.IsNullOrWhiteSpace(text) ? new JObject() : JObject.Parse(text);
+    }
+    catch (JsonReaderException)
+    {
+        return null;
+    }
 }
 
 static async Task SeedAsync(IServiceProvider rootProvider, IConfiguration configuration)

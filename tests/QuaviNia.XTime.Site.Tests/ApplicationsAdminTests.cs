@@ -18,6 +18,12 @@ public class ApplicationsAdminTests : SiteTestBase
         Assert.Equal(1, (int)page["totalCount"]);
         Assert.Equal((string)created["id"], (string)page["items"][0]["id"]);
         Assert.Equal("商城", (string)page["items"][0]["name"]);
+
+        var (missing, error) = await PostAsync("ApplicationsAdmin/GetPage", new { });
+        Assert.Equal((HttpStatusCode.BadRequest, "Validation"), (missing, (string)error["error"]["code"]));
+        var malformed = await Client.PostAsync("/api/ApplicationsAdmin/GetPage", new StringContent("{"));
+        Assert.Equal(HttpStatusCode.BadRequest, malformed.StatusCode);
+        Assert.Contains("\"Validation\"", await malformed.Content.ReadAsStringAsync());
     }
 
     [Fact]
