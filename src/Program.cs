@@ -69,7 +69,7 @@ app.MapPost("/api/{service}/{method}", async (HttpContext http, string service, 
     var body = await ReadBodyAsync(http);
     if (body == null)
     {
-        return Error(400, "Validation", "The body is not a JSON object.");
+        return NotAnObject();
     }
     if (!services.TryGetValue(service, out var serviceType))
     {
@@ -90,7 +90,7 @@ foreach (var (route, name) in new[] { ("login", nameof(GrantPublicAppService.Log
 {
     var signIn = typeof(GrantPublicAppService).GetMethod(name)!;
     app.MapPost($"/api/account/{route}", async (HttpContext http) => await ReadBodyAsync(http) is { } body
-        ? await ServeAsync(http, typeof(IGrantPublicAppService), signIn, body, SignInAsync) : Error(400, "Validation", "The body is not a JSON object."));
+        ? await ServeAsync(http, typeof(IGrantPublicAppService), signIn, body, SignInAsync) : NotAnObject());
 }
 
 app.Run();
@@ -167,12 +167,13 @@ async Task<IResult> ServeAsync(HttpContext http, Type serviceType, MethodInfo me
                 errors.Add(new ValidationResult($"{parameter.Name}: {e.Message}"));
                 continue;
             }
-            if (value == null && !parameter.HasDefaultValue && parameter.ParameterType.IsClass && parameter.ParameterType != typeof(string))
+            var isDto = parameter.ParameterType.IsClass && parameter.ParameterType != typeof(string);
+            if (value == null && isDto && !parameter.HasDefaultValue)
             {
                 errors.Add(new ValidationResult($"{parameter.Name} is required."));
             }
             Validator.TryValidateValue(value!, new ValidationContext(body) { MemberName = parameter.Name, DisplayName = parameter.Name! }, errors, parameter.GetCustomAttributes<ValidationAttribute>());
-            if (value != null && parameter.ParameterType.IsClass && parameter.ParameterType != typeof(string))
+            if (value != null && isDto)
             {
                 Validator.TryValidateObject(value, new ValidationContext(value), errors, true);
             }
@@ -236,7 +237,12 @@ static IResult Error(int status, string code, string message)
     return Results.Json(new { error = new { code, message } }, statusCode: status);
 }
 
-// Null when the body is not a JSON object.
+static IResult NotAnObject()
+{
+    return Error(400, "Validation", "The body is not a JSON object.");
+}
+
+// Null when the body is not a JSON object: the routes then answer NotAnObject().
 static async Task<JObject?> ReadBodyAsync(HttpContext http)
 {
     var text = await new StreamReader(http.Request.Body).ReadToEndAsync();
