@@ -33,16 +33,8 @@ namespace QuaviNia.XTime.Site.Account
             var havePassword = await _identityUserManager.HasPasswordAsync(iUser);
             if (havePassword)
             {
-                var removePasswordResult = await _identityUserManager.RemovePasswordAsync(iUser);
-                if (removePasswordResult.Succeeded)
-                {
-                    var addPasswordResult = await _identityUserManager.AddPasswordAsync(iUser, input.NewPassword);
-                    result = addPasswordResult.Succeeded;
-                }
-                else
-                {
-                    result = removePasswordResult.Succeeded;
-                }
+                var changePasswordResult = await _identityUserManager.ChangePasswordAsync(iUser, input.CurrentPassword ?? string.Empty, input.NewPassword);
+                result = changePasswordResult.Succeeded;
             }
             else
             {

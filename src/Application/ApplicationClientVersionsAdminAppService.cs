@@ -140,9 +140,8 @@ namespace QuaviNia.XTime.Site.Application
             // The count runs on the filtered query before paging, so it is the total across all
             // pages.
             var count = queryable.Count();
-            // No explicit ordering is applied before paging, so the row order comes from the query
-            // provider.
-            var models = queryable.PageBy(pagedAndSortedResultRequestDto).ToList();
+            // Ordered by sort, then by id, so every page sees the same row order.
+            var models = queryable.OrderByDescending(x => x.Sort).ThenBy(x => x.Id).PageBy(pagedAndSortedResultRequestDto).ToList();
 
             var dtos = ObjectMapper.Map<List<ApplicationClientVersions>, List<ApplicationClientVersionsPageResponseDto>>(models);
 

@@ -51,6 +51,10 @@ namespace QuaviNia.XTime.Site.Application
                 {
                     input.ParentId = parent.Id;
                 }
+                else
+                {
+                    return response;
+                }
             }
 
             var query = navigationQueryable

@@ -71,7 +71,7 @@ public class ChannelTagsAdminAppService : SiteAppService, IChannelTagsAdminAppSe
     public async Task DeleteAsync(ChannelTagsCreateDto input)
     {
         List<ChannelTags> existList = new List<ChannelTags>();
-        foreach (var tag in input.Tags)
+        foreach (var tag in input.Tags.DistinctBy(x => x.Id))
         {
             var exist = await _channelTagsRepository.FirstOrDefaultAsync(x => x.TagId == tag.Id && x.ChannelId == input.ChannelId)
                 .ConfigureAwait(false);

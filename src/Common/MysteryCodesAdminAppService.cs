@@ -28,6 +28,7 @@ using QuaviNia.XTime.Site.Exceptions;
 
 namespace QuaviNia.XTime.Site.Common
 {
+    [Authorize]
     public class MysteryCodesAdminAppService: SiteAppService, IMysteryCodesAdminAppService
     {
         private readonly IMysteryCodesRepository _mysteryCodesRepository;

@@ -115,7 +115,7 @@ namespace QuaviNia.XTime.Site.Common
 
             var config = new List<MysteryCodesConfigDto>();
 
-            config = JsonHelper.Deserialize<List<MysteryCodesConfigDto>>(cache.Config);
+            config = JsonHelper.Deserialize<List<MysteryCodesConfigDto>>(cache.Config) ?? new List<MysteryCodesConfigDto>();
             
             if (config != null && config.Any())
             {

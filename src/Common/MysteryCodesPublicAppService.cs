@@ -105,7 +105,7 @@ public class MysteryCodesPublicAppService : SiteAppService, IMysteryCodesPublicA
         }
 
         var config = new List<MysteryCodesConfigDto>();
-        config = JsonHelper.Deserialize<List<MysteryCodesConfigDto>>(cache.Config);
+        config = JsonHelper.Deserialize<List<MysteryCodesConfigDto>>(cache.Config) ?? new List<MysteryCodesConfigDto>();
 
         if (!config.Any())
         {

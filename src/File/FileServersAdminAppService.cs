@@ -243,7 +243,7 @@ public class FileServersAdminAppService : SiteAppService, IFileServersAdminAppSe
                 if (string.IsNullOrEmpty(input.FileName))
                 {
                     string relativePath = $"uploads/{DateTime.Now.Year}/{DateTime.Now.Month}/{DateTime.Now.Day}/";
-                    relativeFileName = relativePath + input.FileName + extension;
+                    relativeFileName = relativePath + Guid.NewGuid().ToString("N") + extension;
                 }
                 else
                 {
@@ -291,7 +291,7 @@ public class FileServersAdminAppService : SiteAppService, IFileServersAdminAppSe
                 if (string.IsNullOrEmpty(input.FileName))
                 {
                     string relativePath = $"uploads/{DateTime.Now.Year}/{DateTime.Now.Month}/{DateTime.Now.Day}/";
-                    relativeFileName = relativePath + input.FileName + extension;
+                    relativeFileName = relativePath + Guid.NewGuid().ToString("N") + extension;
                 }
                 else
                 {
@@ -344,6 +344,10 @@ public class FileServersAdminAppService : SiteAppService, IFileServersAdminAppSe
                 config.Zone = Qiniu.Storage.Zone.ZONE_CN_East;
                 Qiniu.Storage.FormUploader fu = new Qiniu.Storage.FormUploader(config);
                 Qiniu.Http.HttpResult result = fu.UploadData(input.Data, filePath, token, new Qiniu.Storage.PutExtra() { MaxRetryTimes = 3 });
+                if (result.Code != 200)
+                {
+                    return null;
+                }
                 return new UploadFileResponse
                 {
                     FileName = filePath,

@@ -96,7 +96,11 @@ namespace QuaviNia.XTime.Site.Grant
 
                     if (!string.IsNullOrEmpty(password))
                     {
-                        await _identityUserManager.AddPasswordAsync(iUser, password);
+                        var addPasswordResult = await _identityUserManager.AddPasswordAsync(iUser, password);
+                        if (!addPasswordResult.Succeeded)
+                        {
+                            throw new ParameterValueErrorException(nameof(password));
+                        }
                     }
                 }
                 else
@@ -116,7 +120,7 @@ namespace QuaviNia.XTime.Site.Grant
                 throw new DataNotExistsErrorException("iUser");
             }
 
-            var result = await _signInManager.CheckPasswordSignInAsync(iUserQueryable, password, false);
+            var result = await _signInManager.CheckPasswordSignInAsync(iUserQueryable, password, true);
 
             if (result.Succeeded)
             {

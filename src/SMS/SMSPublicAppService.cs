@@ -40,7 +40,7 @@ namespace QuaviNia.XTime.Site.SMS
             SMSVerificationCodeResponseDto response = new SMSVerificationCodeResponseDto();
             SMSVerificationCodeResponseDto responseDto = new SMSVerificationCodeResponseDto();
             string verificationCode = string.Empty;
-            verificationCode = RandomNumberGenerator.GetInt32(1000, 9999).ToString();
+            verificationCode = RandomNumberGenerator.GetInt32(1000, 10000).ToString();
 
             _cache.Set(string.Format("Mobile_Verification_Code_{0}", input.Mobile), verificationCode, new DistributedCacheEntryOptions
             {
@@ -87,6 +87,10 @@ namespace QuaviNia.XTime.Site.SMS
             var result = client.SendSmsWithOptions(sendSmsRequest, runtime);
 
             var code = result.Body.Code;
+            if (code != "OK")
+            {
+                throw new BusinessException("Site:SMSSendError", $"短信发送失败: {code}");
+            }
         }
 
 

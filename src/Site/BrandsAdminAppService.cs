@@ -80,8 +80,8 @@ namespace QuaviNia.XTime.Site.Site
             // page.
             var count = query.Count();
 
-            // No OrderBy is applied here, so the row order across pages is left to the database.
-            var list = query.PageBy(requestDto).ToList();
+            // Ordered by sort, then by id, so every page sees the same row order.
+            var list = query.OrderByDescending(x => x.Sort).ThenBy(x => x.Id).PageBy(requestDto).ToList();
 
             var dtos = ObjectMapper.Map<List<Brands>, List<BrandsPageDto>>(list);
 

@@ -16,7 +16,8 @@ namespace QuaviNia.XTime.Site.Site
         /// 创建栏目相关联的导航菜单
         /// </summary>
         /// <param name="module">栏目使用的模块</param>
-        private async Task CreateChannelNavigations(ModulesCanUseDto module)
+        /// <param name="channel">栏目</param>
+        private async Task CreateChannelNavigations(ModulesCanUseDto module, Channels channel)
         {
             var moduleConfig = JsonHelper.Deserialize<ModuleConfig>(module.Config);
 
@@ -34,7 +35,7 @@ namespace QuaviNia.XTime.Site.Site
 
                         foreach (var navigation in client.Navigations)
                         {
-                            await CreateNavs(applicationClient, navigation);
+                            await CreateNavs(applicationClient, navigation, channel);
                         }
                     }
 
@@ -47,7 +48,7 @@ namespace QuaviNia.XTime.Site.Site
 
                 foreach (var navigation in client.Navigations)
                 {
-                    await CreateNavs(applicationClient2, navigation);
+                    await CreateNavs(applicationClient2, navigation, channel);
                 }
             }
         }
@@ -57,13 +58,14 @@ namespace QuaviNia.XTime.Site.Site
         /// </summary>
         /// <param name="applicationClient"></param>
         /// <param name="navigation"></param>
+        /// <param name="channel">栏目，导航挂在它的站点下</param>
         /// <param name="parentId"></param>
         /// <returns></returns>
-        private async Task CreateNavs(ApplicationClients applicationClient, ModuleConfigNavigationsDto navigation, Guid? parentId = null)
+        private async Task CreateNavs(ApplicationClients applicationClient, ModuleConfigNavigationsDto navigation, Channels channel, Guid? parentId = null)
         {
             var newNav = await _navigationsManager.CreateAsync(navigation.Title, Guid.NewGuid().ToString(), navigation.ICO,
                 navigation.Url, navigation.Parameter, navigation.Permission,
-                navigation.PageFilePath, applicationClient.Id, applicationClient.SiteId,
+                navigation.PageFilePath, applicationClient.Id, channel.SiteId,
                 parentId, TargetType.Site, navigation.PageType,
                 navigation.IsShow, navigation.IsRecommend, navigation.CacheAble,
                 navigation.Highlight, navigation.Redirect, navigation.Meta, navigation.MetaUrl,
@@ -77,7 +79,7 @@ namespace QuaviNia.XTime.Site.Site
                 {
                     foreach (var child in navigation.ChildNavigations)
                     {
-                        await CreateNavs(applicationClient, child, newNav.Id);
+                        await CreateNavs(applicationClient, child, channel, newNav.Id);
                     }
                 }
             }

@@ -123,7 +123,7 @@ namespace QuaviNia.XTime.Site.Site
 
             model = await _channelsRepository.InsertAsync(model);
 
-            await CreateChannelNavigations(canUseModule);
+            await CreateChannelNavigations(canUseModule, model);
 
             response = ObjectMapper.Map<Channels, ChannelsCreateResponseDto>(model);
 

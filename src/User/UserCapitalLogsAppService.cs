@@ -53,8 +53,8 @@ public class UserCapitalLogsAppService : SiteAppService, IUserCapitalLogsAppServ
         // Counted before paging so the total covers every matching log, not just this page.
         var totalCount = queryable.Count();
 
-        // No ordering is applied before paging, so row order across pages depends on the database.
-        list = queryable.PageBy(pagedRequest).Select(x => new UserCapitalLogsPageDto()
+        // Newest first, then by id, so every page sees the same row order.
+        list = queryable.OrderByDescending(x => x.logs.CreationTime).ThenBy(x => x.logs.Id).PageBy(pagedRequest).Select(x => new UserCapitalLogsPageDto()
         {
             AccountId = x.logs.AccountId,
             ChannelPageName = x.channels != null ? x.channels.ChannelName : "无",

@@ -51,8 +51,8 @@ public class UserPointsLogsAppService : SiteAppService, IUserPointsLogsAppServic
         // Counted before paging so the total spans all matching logs.
         var totalCount = queryable.Count();
 
-        // No ordering is applied before paging, so row order across pages is up to the database.
-        list = queryable.PageBy(pagedRequest).Select(x => new UserPointsLogsPageDto()
+        // Newest first, then by id, so every page sees the same row order.
+        list = queryable.OrderByDescending(x => x.logs.CreationTime).ThenBy(x => x.logs.Id).PageBy(pagedRequest).Select(x => new UserPointsLogsPageDto()
         {
             AccountId = x.logs.AccountId,
             ChannelPageName = x.channels != null ? x.channels.ChannelName : "无",

@@ -56,12 +56,19 @@ namespace Qiniu.Storage
     {
         public FormUploader(Config config) { }
 
-        /// <summary>The bucket is read from the token's policy scope ("bucket:key").</summary>
+        /// <summary>The bucket is read from the token's policy scope ("bucket:key"); a write that fails is answered with code 500.</summary>
         public HttpResult UploadData(byte[] data, string key, string token, PutExtra extra)
         {
             var policy = token.Split(':')[2].Replace('-', '+').Replace('_', '/');
             var scope = JsonDocument.Parse(Convert.FromBase64String(policy)).RootElement.GetProperty("scope").GetString();
-            BucketManager.Save(scope.Split(':')[0], key, data);
+            try
+            {
+                BucketManager.Save(scope.Split(':')[0], key, data);
+            }
+            catch (Exception e) when (e is IOException or UnauthorizedAccessException)
+            {
+                return new HttpResult { Code = 500 };
+            }
             return new HttpResult { Code = 200 };
         }
     }

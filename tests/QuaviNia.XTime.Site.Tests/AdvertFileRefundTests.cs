@@ -156,10 +156,16 @@ public class AdvertFileRefundTests : SiteTestBase
 
         var tenantFetched = await CallAsync("FileServersAdmin/DownloadRemoteFile", new { input = new { remoteFileUrl = url + "pic.png", fileName = "img/two" } });
         Assert.Equal("picture", System.IO.File.ReadAllText(Stored((string)tenantFetched["fileName"])));
+        // Files fetched without a name each get a key of their own.
+        async Task<string> NamelessAsync(object input) => (string)(await CallAsync("FileServersAdmin/DownloadRemoteFile", new { input }))["fileName"];
+        Assert.NotEqual(await NamelessAsync(new { applicationClientId = clientId, remoteFileUrl = url + "pic.png" }), await NamelessAsync(new { applicationClientId = clientId, remoteFileUrl = url + "pic.png" }));
+        Assert.NotEqual(await NamelessAsync(new { remoteFileUrl = url + "pic.png" }), await NamelessAsync(new { remoteFileUrl = url + "pic.png" }));
 
         var uploaded = await CallAsync("FileServersAdmin/UploadFileByte", new { input = new { data = Encoding.UTF8.GetBytes("bytes"), filePath = "bin/three.txt" } });
         Assert.Equal("bin/three.txt", (string)uploaded["fileName"]);
         Assert.Equal("bytes", System.IO.File.ReadAllText(Stored("bin/three.txt")));
+        // The folder "bin" cannot be written as a file: the upload answers null.
+        Assert.Equal(JTokenType.Null, (await CallAsync("FileServersAdmin/UploadFileByte", new { input = new { data = Encoding.UTF8.GetBytes("bytes"), filePath = "bin" } })).Type);
     }
 
     [Fact]

@@ -82,6 +82,8 @@ public class CommonTests : SiteTestBase
     public async Task Admin_inserts_gets_and_deletes_mystery_codes()
     {
         object Input(string value) => new { input = new { config = new[] { new { key = "k", value } }, expirationDate = DateTime.Now.AddDays(1) } };
+        Assert.Equal(HttpStatusCode.Unauthorized, await StatusAsync("MysteryCodesAdmin/Insert", Input("1")));
+        await SignInAdminAsync();
         var code = (string)(await CallAsync("MysteryCodesAdmin/Insert", Input("1")))["code"];
         var other = (string)(await CallAsync("MysteryCodesAdmin/Insert", Input("2")))["code"];
         Assert.Equal(8, code.Length);
@@ -151,6 +153,8 @@ public class CommonTests : SiteTestBase
     public async Task Payment_channels_are_listed_by_keyword()
     {
         await InScopeAsync(sp => sp.GetRequiredService<IPaymentChannelsRepository>().InsertManyAsync(new[] { new PaymentChannels { Name = "WeChat Pay" }, new PaymentChannels { Name = "Alipay" } }));
+        Assert.Equal(HttpStatusCode.Unauthorized, await StatusAsync("PaymentChannelsAdmin/GetList", new { input = new { keyword = "" } }));
+        await SignInAdminAsync();
         Assert.Equal("Alipay,WeChat Pay", await NamesAsync("PaymentChannelsAdmin/GetList", new { keyword = "" }, sort: true));
         Assert.Equal("Alipay", await NamesAsync("PaymentChannelsAdmin/GetList", new { keyword = "li" }));
     }

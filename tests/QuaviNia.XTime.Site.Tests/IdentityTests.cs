@@ -66,6 +66,11 @@ public class IdentityTests : SiteTestBase
             Assert.Equal(user.Id.ToString(), user.ExtraProperties["UnionId"]);
         });
         Assert.Equal(HttpStatusCode.OK, (await LoginAsync(phone, "Pass1")).Status);
+
+        const string blank = "13700000003";
+        var (refused, refusedBody) = await LoginSmsAsync(blank, await AskCodeAsync(blank), " ");
+        Assert.Equal(HttpStatusCode.Forbidden, refused);
+        Assert.Equal("Site:ParameterValueError", (string)refusedBody["error"]["code"]);
     }
 
     [Fact]
@@ -82,6 +87,9 @@ public class IdentityTests : SiteTestBase
         Assert.Equal(HttpStatusCode.BadRequest, (await LoginAsync("12345", AdminPassword)).Status);
         // The grant service is served only through the sign-in routes.
         Assert.Equal(HttpStatusCode.NotFound, (await PostAsync("GrantPublic/LoginByPhonePassword", new { phone = AdminPhone, password = AdminPassword })).Status);
+        // Five wrong passwords in a row lock the account, so the right one is refused too.
+        for (var i = 0; i < 4; i++) await LoginAsync(AdminPhone, "Wrong1");
+        Assert.Equal(HttpStatusCode.Forbidden, (await LoginAsync(AdminPhone, AdminPassword)).Status);
     }
 
     [Fact]
@@ -129,7 +137,9 @@ public class IdentityTests : SiteTestBase
         Assert.Equal(HttpStatusCode.Unauthorized, (await PostAsync("Accounts/ChangePasswor", new { input = new { newPassword = "First1" } })).Status);
 
         Assert.True((bool)await CallAsync("Accounts/ChangePasswor", new { input = new { newPassword = "First1" } }, user));
-        Assert.True((bool)await CallAsync("Accounts/ChangePasswor", new { input = new { newPassword = "Second2" } }, user));
+        Assert.False((bool)await CallAsync("Accounts/ChangePasswor", new { input = new { newPassword = "Second2" } }, user));
+        Assert.True((bool)await CallAsync("Accounts/ChangePasswor", new { input = new { currentPassword = "First1", newPassword = "Second2" } }, user));
+        Assert.False((bool)await CallAsync("Accounts/ChangePasswor", new { input = new { currentPassword = "Second2", newPassword = "" } }, user));
 
         Assert.Equal(HttpStatusCode.OK, (await LoginAsync(phone, "Second2")).Status);
         Assert.Equal(HttpStatusCode.Forbidden, (await LoginAsync(phone, "First1")).Status);

@@ -66,10 +66,14 @@ public class SiteTests : SiteTestBase
     public async Task Channels_admin_inserts_updates_gets_pages_and_deletes()
     {
         await SignInAdminAsync();
+        var app = await CallAsync("ApplicationsAdmin/Insert", new { input = new { siteId = Guid.NewGuid(), name = "后台", code = "admin" } });
+        await CallAsync("ApplicationClientsAdmin/Insert", new { input = new { applicationId = Id(app), name = "后台", code = "admin" } });
         var siteId = Guid.NewGuid();
         var news = await InsertChannelAsync(siteId, "新闻");
         var shop = await InsertChannelAsync(siteId, "商城");
         await InsertChannelAsync(Guid.NewGuid(), "别站");
+        // The module's navigations of each channel go to the channel's site.
+        Assert.Equal(4, (await InScopeGetAsync(sp => sp.GetRequiredService<INavigationsRepository>().GetListAsync(x => x.SiteId == siteId))).Count);
 
         var updated = await CallAsync("ChannelsAdmin/Update", new { id = Id(news), input = new { code = "n", title = "要闻" } });
         Assert.Equal("要闻", (string)updated["title"]);

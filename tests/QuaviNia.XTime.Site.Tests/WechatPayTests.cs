@@ -90,6 +90,11 @@ public class WechatPayTests : SiteTestBase
         Assert.Equal(ResponseStatus.FAIL, again.Status);
         Assert.Equal("商户订单号重复", again.Message);
 
+        // A renewed certificate under the same app id signs from then on.
+        var renewed = (await OrderAsync(await MakeClientAsync("shop"), "T3")).Data;
+        Assert.True(_merchantCertificate.GetRSAPublicKey().VerifyData(Encoding.UTF8.GetBytes($"{renewed["appId"]}\n{renewed["timeStamp"]}\n{renewed["nonceStr"]}\n{renewed["package"]}\n"),
+            Convert.FromBase64String(renewed["paySign"]), HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1));
+
         var bare = await MakeClientAsync("bare", withConfig: false);
         await Assert.ThrowsAsync<BusinessException>(() => OrderAsync(bare, "T2"));
     }
@@ -194,5 +199,7 @@ public class WechatPayTests : SiteTestBase
         var appId = await MakeClientAsync("shop", password: "other");
         var e = await Assert.ThrowsAsync<BusinessException>(() => OrderAsync(appId, "T1"));
         Assert.Equal("商户证书解析失败", e.Message);
+        // The corrected certificate under the same app id is parsed anew.
+        Assert.Equal(ResponseStatus.SUCCESS, (await OrderAsync(await MakeClientAsync("shop"), "T1")).Status);
     }
 }

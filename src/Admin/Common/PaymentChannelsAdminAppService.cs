@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Threading.Tasks;
+using Microsoft.AspNetCore.Authorization;
 using QuaviNia.XTime.Site;
 using QuaviNia.XTime.Site.Common;
 
@@ -11,6 +12,7 @@ namespace QuaviNia.XTime.Site.Admin.Common
     /// <summary>
     /// 支付渠道
     /// </summary>
+    [Authorize]
     public class PaymentChannelsAdminAppService : SiteAppService, QuaviNia.XTime.Site.Common.IPaymentChannelsAdminAppService
     {
         private readonly QuaviNia.XTime.Site.Common.IPaymentChannelsRepository _paymentChannelsRepository;

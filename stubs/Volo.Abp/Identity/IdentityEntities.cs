@@ -17,6 +17,9 @@ namespace Volo.Abp.Identity
         public virtual string? PhoneNumber { get; set; }
         public virtual bool PhoneNumberConfirmed { get; set; }
         public virtual string? PasswordHash { get; set; }
+        public virtual DateTimeOffset? LockoutEnd { get; set; }
+        public virtual bool LockoutEnabled { get; set; }
+        public virtual int AccessFailedCount { get; set; }
         public virtual ICollection<IdentityUserRole> Roles { get; protected set; } = new List<IdentityUserRole>();
         public virtual ICollection<IdentityUserLogin> Logins { get; protected set; } = new List<IdentityUserLogin>();
         public virtual ExtraPropertyDictionary ExtraProperties { get; protected set; } = new();

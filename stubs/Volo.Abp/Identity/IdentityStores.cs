@@ -51,7 +51,7 @@ namespace Volo.Abp.Identity
         public void Dispose() { }
     }
 
-    public class IdentityUserStore : EfCoreIdentityStore<IdentityUser>, IUserPasswordStore<IdentityUser>, IUserRoleStore<IdentityUser>, IUserLoginStore<IdentityUser>
+    public class IdentityUserStore : EfCoreIdentityStore<IdentityUser>, IUserPasswordStore<IdentityUser>, IUserRoleStore<IdentityUser>, IUserLoginStore<IdentityUser>, IUserLockoutStore<IdentityUser>
     {
         public IdentityUserStore(DbContext db) : base(db)
         {
@@ -150,6 +150,32 @@ namespace Volo.Abp.Identity
 
         public Task<IdentityUser> FindByLoginAsync(string loginProvider, string providerKey, CancellationToken ct)
             => Users.FirstOrDefaultAsync(u => u.Logins.Any(l => l.LoginProvider == loginProvider && l.ProviderKey == providerKey), ct);
+
+        public Task<DateTimeOffset?> GetLockoutEndDateAsync(IdentityUser user, CancellationToken ct) => Task.FromResult(user.LockoutEnd);
+
+        public Task SetLockoutEndDateAsync(IdentityUser user, DateTimeOffset? lockoutEnd, CancellationToken ct)
+        {
+            user.LockoutEnd = lockoutEnd;
+            return Task.CompletedTask;
+        }
+
+        public Task<int> IncrementAccessFailedCountAsync(IdentityUser user, CancellationToken ct) => Task.FromResult(++user.AccessFailedCount);
+
+        public Task ResetAccessFailedCountAsync(IdentityUser user, CancellationToken ct)
+        {
+            user.AccessFailedCount = 0;
+            return Task.CompletedTask;
+        }
+
+        public Task<int> GetAccessFailedCountAsync(IdentityUser user, CancellationToken ct) => Task.FromResult(user.AccessFailedCount);
+
+        public Task<bool> GetLockoutEnabledAsync(IdentityUser user, CancellationToken ct) => Task.FromResult(user.LockoutEnabled);
+
+        public Task SetLockoutEnabledAsync(IdentityUser user, bool enabled, CancellationToken ct)
+        {
+            user.LockoutEnabled = enabled;
+            return Task.CompletedTask;
+        }
     }
 
     public class IdentityRoleStore : EfCoreIdentityStore<IdentityRole>, IRoleStore<IdentityRole>

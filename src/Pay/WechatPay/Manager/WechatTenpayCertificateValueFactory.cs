@@ -26,15 +26,15 @@ namespace QuaviNia.XTime.Site.Pay.WechatPay.Manager
         /// <inheritdoc/>
         public CertificatePrivateKeyAndSerialNumberDto Create(string wxAppId, string pkcsCert, string platFromPayId)
         {
-            // Keyed only by wxAppId: later calls with a different pkcsCert or merchant id for the
-            // same key return the first cached result.
+            // Keyed by app id, merchant id and certificate: a renewed or corrected certificate, or
+            // another merchant under the same app id, is parsed anew.
             var tradingUser = _dictionary.GetOrAdd(
-                key: wxAppId,
+                key: string.Join("|", wxAppId, platFromPayId, pkcsCert),
                 valueFactory: (_) => new Lazy<CertificatePrivateKeyAndSerialNumberDto>(() =>
                 {
                     var payInfo = CertificateHelper.GetPrivateKeyAndSerialNumber(pkcsCert, platFromPayId);
                     // A null private key means the certificate could not be parsed; the exception
-                    // is cached by Lazy and rethrown on every later call for this key.
+                    // is cached by Lazy and rethrown on every later call with the same certificate.
                     if (payInfo[0] == null)
                     {
                         throw new BusinessException(code: "商户证书解析失败", message: "商户证书解析失败", logLevel: LogLevel.Warning);

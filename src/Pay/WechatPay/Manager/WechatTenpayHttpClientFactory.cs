@@ -106,8 +106,8 @@ namespace QuaviNia.XTime.Site.Pay.WechatPay.Manager
                 var appConfig = JsonHelper.Deserialize<ApplicationClientConfigDto>(applicationClients.Config);
 
                 _logger.LogInformation("开始执行商户证书解析");
-                // Cached per PlatformAppId, so the parsed key and serial number are reused for
-                // every client of the same app.
+                // Cached per PlatformAppId, merchant id and certificate, so the parsed key and serial
+                // number are reused for every client of the same app and certificate.
                 var certManager = _wechatTenpayCertificateValueFactory.Create(appConfig.PlatformAppId, appConfig.PKCSCert, appConfig.PlatfromPayId);
                 
                 var options = new WechatTenpayClientOptions
