@@ -157,9 +157,11 @@ public class AdvertFileRefundTests : SiteTestBase
         var tenantFetched = await CallAsync("FileServersAdmin/DownloadRemoteFile", new { input = new { remoteFileUrl = url + "pic.png", fileName = "img/two" } });
         Assert.Equal("picture", System.IO.File.ReadAllText(Stored((string)tenantFetched["fileName"])));
         // Files fetched without a name each get a key of their own.
-        async Task<string> NamelessAsync(object input) => (string)(await CallAsync("FileServersAdmin/DownloadRemoteFile", new { input }))["fileName"];
-        Assert.NotEqual(await NamelessAsync(new { applicationClientId = clientId, remoteFileUrl = url + "pic.png" }), await NamelessAsync(new { applicationClientId = clientId, remoteFileUrl = url + "pic.png" }));
-        Assert.NotEqual(await NamelessAsync(new { remoteFileUrl = url + "pic.png" }), await NamelessAsync(new { remoteFileUrl = url + "pic.png" }));
+        async Task<string> FetchedNameAsync(object input) => (string)(await CallAsync("FileServersAdmin/DownloadRemoteFile", new { input }))["fileName"];
+        foreach (var nameless in new object[] { new { applicationClientId = clientId, remoteFileUrl = url + "pic.png" }, new { remoteFileUrl = url + "pic.png" } })
+        {
+            Assert.NotEqual(await FetchedNameAsync(nameless), await FetchedNameAsync(nameless));
+        }
 
         var uploaded = await CallAsync("FileServersAdmin/UploadFileByte", new { input = new { data = Encoding.UTF8.GetBytes("bytes"), filePath = "bin/three.txt" } });
         Assert.Equal("bin/three.txt", (string)uploaded["fileName"]);

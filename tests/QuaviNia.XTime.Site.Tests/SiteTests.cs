@@ -31,6 +31,13 @@ public class SiteTests : SiteTestBase
     private Task<JToken> InsertChannelAsync(Guid siteId, string title, string code = "c") =>
         CallAsync("ChannelsAdmin/Insert", new { input = new { siteId, code, title, moduleCode = Module, config = new { size = 3 }, sort = 1 } });
 
+    /// <summary>Puts in the application client "admin" that the module's navigations name.</summary>
+    private async Task<JToken> InsertAdminClientAsync()
+    {
+        var app = await CallAsync("ApplicationsAdmin/Insert", new { input = new { siteId = Guid.NewGuid(), name = "后台", code = "admin" } });
+        return await CallAsync("ApplicationClientsAdmin/Insert", new { input = new { applicationId = Id(app), name = "后台", code = "admin" } });
+    }
+
     private Task<JToken> InsertBrandAsync(Guid channelId, string name, int status, int sort, params Guid[] categories) =>
         CallAsync("BrandsAdmin/Insert", new { input = new { channelId, name, initial = name[..1], status, sort, categories } });
 
@@ -38,8 +45,7 @@ public class SiteTests : SiteTestBase
     public async Task Sites_admin_inserts_with_navigations_updates_gets_and_pages()
     {
         await SignInAdminAsync();
-        var app = await CallAsync("ApplicationsAdmin/Insert", new { input = new { siteId = Guid.NewGuid(), name = "后台", code = "admin" } });
-        var client = await CallAsync("ApplicationClientsAdmin/Insert", new { input = new { applicationId = Id(app), name = "后台", code = "admin" } });
+        var client = await InsertAdminClientAsync();
         var alpha = await CallAsync("SitesAdmin/Insert", new { input = new { name = "Alpha", code = "a", status = 0, sort = 1 } });
         await CallAsync("SitesAdmin/Insert", new { input = new { name = "Beta", code = "b", status = 1, sort = 2 } });
 
@@ -66,8 +72,7 @@ public class SiteTests : SiteTestBase
     public async Task Channels_admin_inserts_updates_gets_pages_and_deletes()
     {
         await SignInAdminAsync();
-        var app = await CallAsync("ApplicationsAdmin/Insert", new { input = new { siteId = Guid.NewGuid(), name = "后台", code = "admin" } });
-        await CallAsync("ApplicationClientsAdmin/Insert", new { input = new { applicationId = Id(app), name = "后台", code = "admin" } });
+        await InsertAdminClientAsync();
         var siteId = Guid.NewGuid();
         var news = await InsertChannelAsync(siteId, "新闻");
         var shop = await InsertChannelAsync(siteId, "商城");

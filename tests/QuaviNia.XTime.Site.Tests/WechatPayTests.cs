@@ -76,6 +76,8 @@ public class WechatPayTests : SiteTestBase
     [Fact]
     public async Task Jsapi_order_returns_pay_parameters_signed_with_the_merchant_key()
     {
+        bool SignedByMerchant(IDictionary<string, string> p) => _merchantCertificate.GetRSAPublicKey().VerifyData(Encoding.UTF8.GetBytes($"{p["appId"]}\n{p["timeStamp"]}\n{p["nonceStr"]}\n{p["package"]}\n"),
+            Convert.FromBase64String(p["paySign"]), HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
         var appId = await MakeClientAsync("shop");
         var order = await OrderAsync(appId, "T1");
 
@@ -83,17 +85,14 @@ public class WechatPayTests : SiteTestBase
         var p = order.Data;
         Assert.Equal("wxshop", p["appId"]);
         Assert.StartsWith("prepay_id=wx", p["package"]);
-        Assert.True(_merchantCertificate.GetRSAPublicKey().VerifyData(Encoding.UTF8.GetBytes($"{p["appId"]}\n{p["timeStamp"]}\n{p["nonceStr"]}\n{p["package"]}\n"),
-            Convert.FromBase64String(p["paySign"]), HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1));
+        Assert.True(SignedByMerchant(p));
 
         var again = await OrderAsync(appId, "T1");
         Assert.Equal(ResponseStatus.FAIL, again.Status);
         Assert.Equal("商户订单号重复", again.Message);
 
         // A renewed certificate under the same app id signs from then on.
-        var renewed = (await OrderAsync(await MakeClientAsync("shop"), "T3")).Data;
-        Assert.True(_merchantCertificate.GetRSAPublicKey().VerifyData(Encoding.UTF8.GetBytes($"{renewed["appId"]}\n{renewed["timeStamp"]}\n{renewed["nonceStr"]}\n{renewed["package"]}\n"),
-            Convert.FromBase64String(renewed["paySign"]), HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1));
+        Assert.True(SignedByMerchant((await OrderAsync(await MakeClientAsync("shop"), "T3")).Data));
 
         var bare = await MakeClientAsync("bare", withConfig: false);
         await Assert.ThrowsAsync<BusinessException>(() => OrderAsync(bare, "T2"));
