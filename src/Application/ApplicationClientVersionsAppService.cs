@@ -35,17 +35,17 @@ namespace QuaviNia.XTime.Site.Application
         public async Task<ApplicationClientVersionsDto> Select(ApplicationClientVersionsSelectRequestDto input)
         {
             // Looks up the exact version string for the client, not a parsed comparison.
-            ApplicationClientVersions? vision = await _applicationClientVersionRepository.FirstOrDefaultAsync(x => x.ApplicationClientId == input.ApplicationClientId && x.Version == input.Version).ConfigureAwait(false);
+            ApplicationClientVersions? version = await _applicationClientVersionRepository.FirstOrDefaultAsync(x => x.ApplicationClientId == input.ApplicationClientId && x.Version == input.Version).ConfigureAwait(false);
 
-            if (vision is null)
+            if (version is null)
             {
                 // An unknown version is reported as Using with an empty synopsis rather than as an
                 // error, and no newer versions are listed.
                 return new ApplicationClientVersionsDto() { Version = input.Version, Status = Site.Enum.Application.ApplicationClients.ApplicationClientVersionStatus.Using, Synopsis = string.Empty };
             }
 
-            var newVersions = await _applicationClientVersionRepository.GetListAsync(x => x.ApplicationClientId == vision.ApplicationClientId && (x.Major > vision.Major || (x.Major == vision.Major && x.Minor > vision.Minor) || (x.Major == vision.Major && x.Minor == vision.Minor && x.Build > vision.Build) || (x.Major == vision.Major && x.Minor == vision.Minor && x.Build == vision.Build && x.Revision > vision.Revision)) && x.Status == Site.Enum.Application.ApplicationClients.ApplicationClientVersionStatus.Release).ConfigureAwait(false);
-            var dto = base.ObjectMapper.Map<ApplicationClientVersions, ApplicationClientVersionsDto>(vision);
+            var newVersions = await _applicationClientVersionRepository.GetListAsync(x => x.ApplicationClientId == version.ApplicationClientId && (x.Major > version.Major || (x.Major == version.Major && x.Minor > version.Minor) || (x.Major == version.Major && x.Minor == version.Minor && x.Build > version.Build) || (x.Major == version.Major && x.Minor == version.Minor && x.Build == version.Build && x.Revision > version.Revision)) && x.Status == Site.Enum.Application.ApplicationClients.ApplicationClientVersionStatus.Release).ConfigureAwait(false);
+            var dto = base.ObjectMapper.Map<ApplicationClientVersions, ApplicationClientVersionsDto>(version);
             if (newVersions.Any())
             {
                 // Sorted ascending so the nearest newer version comes first.

@@ -51,11 +51,11 @@ namespace QuaviNia.XTime.Site.Common
             var response = new LogisticsCompaniesDto();
 
             #region 获取表记录
-            var tags =
+            var model =
                 await _logisticsCompaniesRepository.GetAsync(id);
             #endregion
 
-            response = ObjectMapper.Map<LogisticsCompanies, LogisticsCompaniesDto>(tags);
+            response = ObjectMapper.Map<LogisticsCompanies, LogisticsCompaniesDto>(model);
             return response;
         }
 

@@ -186,12 +186,12 @@ public class FileServersAdminAppService : SiteAppService, IFileServersAdminAppSe
             SkipCount = input.GetSkipCount()
         };
 
-        var lowCodesQueryable = await _fileServersRepository.GetQueryableAsync().ConfigureAwait(false);
-        var query = lowCodesQueryable.Select(lowCodes => lowCodes)
+        var fileServersQueryable = await _fileServersRepository.GetQueryableAsync().ConfigureAwait(false);
+        var query = fileServersQueryable.Select(fileServer => fileServer)
             // 查询条件
             .WhereIf(!string.IsNullOrEmpty(input.Keyword), x => x.Title.Contains(input.Keyword)).OrderByDescending(x => x.Sort);
         long count = query.Count();
-        var list = query.PageBy((IPagedResultRequest)requestDto).ToList();
+        var list = query.PageBy(requestDto).ToList();
         var dtos = ObjectMapper.Map<List<FileServers>, List<FileServersPageDto>>(list);
         response = new PagedResultDto<FileServersPageDto>(count, dtos);
         return response;

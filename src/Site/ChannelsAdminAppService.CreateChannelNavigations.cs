@@ -42,13 +42,13 @@ namespace QuaviNia.XTime.Site.Site
                     continue;
                 }
 
-                var applicationClient2 = await _applicationClientsRepository.FirstOrDefaultAsync(x => x.Code.ToLower() == client.ApplicationClientCode.ToLower());
+                var tenantApplicationClient = await _applicationClientsRepository.FirstOrDefaultAsync(x => x.Code.ToLower() == client.ApplicationClientCode.ToLower());
 
-                if (applicationClient2 == null) continue;
+                if (tenantApplicationClient == null) continue;
 
                 foreach (var navigation in client.Navigations)
                 {
-                    await CreateNavs(applicationClient2, navigation, channel);
+                    await CreateNavs(tenantApplicationClient, navigation, channel);
                 }
             }
         }

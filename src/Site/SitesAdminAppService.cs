@@ -72,10 +72,10 @@ IModulesAdminAppService modulesAdminAppService , INavigationsRepository navigati
         {
             var response = new PagedResultDto<SitesPageDto>();
 
-            var input1 = new PagedAndSortedResultRequestDto();
-            input1.MaxResultCount = input.PageSize;   // 每页显示多少条
+            var requestDto = new PagedAndSortedResultRequestDto();
+            requestDto.MaxResultCount = input.PageSize;   // 每页显示多少条
             // GetSkipCount derives the offset from the page number and page size on the request.
-            input1.SkipCount = input.GetSkipCount();   // 从第几条开始查询
+            requestDto.SkipCount = input.GetSkipCount();   // 从第几条开始查询
                                                        //这样的写法设计的目的是为了延迟执行
             var query = await _sitesRepository.GetQueryableAsync();
             // A null status means no status filter, and an empty or null keyword means no name
@@ -87,13 +87,13 @@ IModulesAdminAppService modulesAdminAppService , INavigationsRepository navigati
             // not only the rows of the current page.
             var totalCount = query.Count();
 
-            // PageBy applies the skip and take from input1; the query runs only here and at Count,
+            // PageBy applies the skip and take from requestDto; the query runs only here and at Count,
             // each as its own database round trip.
-            var sites = query.PageBy(input1).ToList();
+            var sites = query.PageBy(requestDto).ToList();
 
-            var s = ObjectMapper.Map<List<Sites>, List<SitesPageDto>>(sites);
+            var dtos = ObjectMapper.Map<List<Sites>, List<SitesPageDto>>(sites);
 
-            response = new PagedResultDto<SitesPageDto>(totalCount, s);
+            response = new PagedResultDto<SitesPageDto>(totalCount, dtos);
 
             return response;
         }

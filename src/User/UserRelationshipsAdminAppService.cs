@@ -11,12 +11,12 @@ namespace QuaviNia.XTime.Site.User
         private readonly IUserRelationshipsRepository _userRelationshipsRepository;
         private readonly IMysteryCodesPublicAppService _mysteryCodesPublicAppService;
         public UserRelationshipsAdminAppService(
-            IUserRelationshipsRepository userRelationshipsRepositor,
+            IUserRelationshipsRepository userRelationshipsRepository,
             IMysteryCodesPublicAppService mysteryCodesPublicAppService
         )
             : base()
         {
-            _userRelationshipsRepository = userRelationshipsRepositor;
+            _userRelationshipsRepository = userRelationshipsRepository;
             _mysteryCodesPublicAppService = mysteryCodesPublicAppService;
         }
 

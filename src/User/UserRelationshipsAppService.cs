@@ -13,12 +13,12 @@ namespace QuaviNia.XTime.Site.User
         private readonly UserRelationshipsManager _userRelationshipsManager;
         private readonly IIdentityUserRepository _identityUserRepository;
         public UserRelationshipsAppService(
-            IUserRelationshipsRepository userRelationshipsRepositor,
+            IUserRelationshipsRepository userRelationshipsRepository,
             UserRelationshipsManager userRelationshipsManager,
             IIdentityUserRepository identityUserRepository
             ) : base()
         {
-            _userRelationshipsRepository = userRelationshipsRepositor;
+            _userRelationshipsRepository = userRelationshipsRepository;
             _userRelationshipsManager = userRelationshipsManager;
             _identityUserRepository = identityUserRepository;
         }

@@ -7,6 +7,6 @@ namespace QuaviNia.XTime.Site.Pay.WechatPay
     /// </summary>
     public interface IWechatTenpayCertificateValueFactory
     {
-        CertificatePrivateKeyAndSerialNumberDto Create(string wxAppId, string pkcsCert, string platFromPayId);
+        CertificatePrivateKeyAndSerialNumberDto Create(string wxAppId, string pkcsCert, string platformPayId);
     }
 }

@@ -24,15 +24,15 @@ namespace QuaviNia.XTime.Site.Pay.WechatPay.Manager
         }
 
         /// <inheritdoc/>
-        public CertificatePrivateKeyAndSerialNumberDto Create(string wxAppId, string pkcsCert, string platFromPayId)
+        public CertificatePrivateKeyAndSerialNumberDto Create(string wxAppId, string pkcsCert, string platformPayId)
         {
             // Keyed by app id, merchant id and certificate: a renewed or corrected certificate, or
             // another merchant under the same app id, is parsed anew.
-            var tradingUser = _dictionary.GetOrAdd(
-                key: string.Join("|", wxAppId, platFromPayId, pkcsCert),
+            var certificate = _dictionary.GetOrAdd(
+                key: string.Join("|", wxAppId, platformPayId, pkcsCert),
                 valueFactory: (_) => new Lazy<CertificatePrivateKeyAndSerialNumberDto>(() =>
                 {
-                    var payInfo = CertificateHelper.GetPrivateKeyAndSerialNumber(pkcsCert, platFromPayId);
+                    var payInfo = CertificateHelper.GetPrivateKeyAndSerialNumber(pkcsCert, platformPayId);
                     // A null private key means the certificate could not be parsed; the exception
                     // is cached by Lazy and rethrown on every later call with the same certificate.
                     if (payInfo[0] == null)
@@ -49,7 +49,7 @@ namespace QuaviNia.XTime.Site.Pay.WechatPay.Manager
             );
             // Reading Value triggers the parse on first access; subsequent calls return the cached
             // key and serial number.
-            return tradingUser.Value;
+            return certificate.Value;
         }
     }
 }

@@ -81,41 +81,41 @@ namespace QuaviNia.XTime.Site.Pay.WechatPay.Manager
         {
             try
             {
-                Applications? applicatios = null;
-                ApplicationClients? applicationClients = null;
+                Applications? application = null;
+                ApplicationClients? applicationClient = null;
                 // Tenant filtering is switched off so an application and its client config are
                 // found whatever tenant they belong to.
                 using (_dataFilter.Disable<IMultiTenant>())
                 {
                     // The async lookup is blocked on with Result because Create is synchronous.
-                    applicatios = _applicationsRepository.FindAsync(x => x.Id == appId).Result;
-                    if (applicatios == null)
+                    application = _applicationsRepository.FindAsync(x => x.Id == appId).Result;
+                    if (application == null)
                     {
                         throw new BusinessException(message: "application不存在");
                     }
-                    applicationClients = _applicationClientsRepository.FindAsync(x => x.ApplicationId == applicatios.Id).Result;
+                    applicationClient = _applicationClientsRepository.FindAsync(x => x.ApplicationId == application.Id).Result;
                     // Empty or missing config is rejected here, so the deserialization below
                     // always receives text.
-                    if (applicationClients == null || applicationClients.Config.IsNullOrEmpty())
+                    if (applicationClient == null || applicationClient.Config.IsNullOrEmpty())
                     {
                         throw new BusinessException(code: "未在支付配置中找到该 AppId 对应的配置。", message: "未在支付配置中找到该 AppId 对应的配置。");
                     }
                 }
 
                 
-                var appConfig = JsonHelper.Deserialize<ApplicationClientConfigDto>(applicationClients.Config);
+                var appConfig = JsonHelper.Deserialize<ApplicationClientConfigDto>(applicationClient.Config);
 
                 _logger.LogInformation("开始执行商户证书解析");
                 // Cached per PlatformAppId, merchant id and certificate, so the parsed key and serial
                 // number are reused for every client of the same app and certificate.
-                var certManager = _wechatTenpayCertificateValueFactory.Create(appConfig.PlatformAppId, appConfig.PKCSCert, appConfig.PlatfromPayId);
+                var merchantCertificate = _wechatTenpayCertificateValueFactory.Create(appConfig.PlatformAppId, appConfig.PKCSCert, appConfig.PlatfromPayId);
                 
                 var options = new WechatTenpayClientOptions
                 {
                     MerchantId = appConfig.PlatfromPayId,
                     MerchantV3Secret = appConfig.PlatfromPaySecret,
-                    MerchantCertificateSerialNumber = certManager.SerialNumber,
-                    MerchantCertificatePrivateKey = certManager.PrivateKey,
+                    MerchantCertificateSerialNumber = merchantCertificate.SerialNumber,
+                    MerchantCertificatePrivateKey = merchantCertificate.PrivateKey,
                     PlatformCertificateManager = _wechatTenpayCertificateManagerFactory.Create(appConfig.PlatformAppId),
                     
                     AutoEncryptRequestSensitiveProperty = true,
