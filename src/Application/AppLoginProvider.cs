@@ -10,7 +10,7 @@ namespace QuaviNia.XTime.Site.Application
         {
             // The key is plain concatenation with no separator, so the pair "ab"+"c" and "a"+"bc"
             // give the same result "abc".
-            return System.Threading.Tasks.Task.FromResult(input.AppCode + input.PlatformAppId);
+            return Task.FromResult(input.AppCode + input.PlatformAppId);
         }
     }
 }

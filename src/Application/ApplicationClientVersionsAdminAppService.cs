@@ -104,8 +104,7 @@ namespace QuaviNia.XTime.Site.Application
         /// <returns></returns>
         public async Task DeleteAsync(Guid id)
         {
-            var e = _applicationClientVersionsRepository.FirstOrDefaultAsync(x => x.Id == id);
-            var model = await e.ConfigureAwait(false);
+            var model = await _applicationClientVersionsRepository.FirstOrDefaultAsync(x => x.Id == id).ConfigureAwait(false);
 
             if (model is null)
             {

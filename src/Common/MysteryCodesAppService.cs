@@ -58,7 +58,6 @@ namespace QuaviNia.XTime.Site.Common
         public virtual async Task<MysteryCodesDto> GetCurrentUserCodeAsync()
         {
             var response= new MysteryCodesDto();
-            response = new MysteryCodesDto();
 
             var cacheKey = new MysteryCodesCurrentUserCacheKey(CurrentUser.Id.Value).ToString();
            var cacheItemStr= await  _distributedCacheExtension.GetStringAsync(cacheKey);

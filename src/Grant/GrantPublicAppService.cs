@@ -73,9 +73,7 @@ namespace QuaviNia.XTime.Site.Grant
 
             await _cache.RemoveAsync(string.Format("Mobile_Verification_Code_{0}", phone));
 
-            var iUserQueryable = await _identityUserRepository.FirstOrDefaultAsync(x => x.PhoneNumber == phone && x.PhoneNumberConfirmed == true);
-
-            iUser = iUserQueryable;
+            iUser = await _identityUserRepository.FirstOrDefaultAsync(x => x.PhoneNumber == phone && x.PhoneNumberConfirmed == true);
 
             if (iUser == null)
             {
@@ -113,18 +111,18 @@ namespace QuaviNia.XTime.Site.Grant
 
         public async Task<IdentityUser?> LoginByPhonePassword([Required(ErrorMessage = "{0}不能为空。"), RegularExpression("^1[3456789]\\d{9}$", ErrorMessage = "{0}格式不正确")] string phone, [MaxLength(100, ErrorMessage = "{0}长度不能超过{1}。")] string password)
         {
-            var iUserQueryable = await _identityUserRepository.FirstOrDefaultAsync(x => x.PhoneNumber == phone && x.IsDeleted == false && x.TenantId == CurrentTenant.Id);
+            var user = await _identityUserRepository.FirstOrDefaultAsync(x => x.PhoneNumber == phone && x.IsDeleted == false && x.TenantId == CurrentTenant.Id);
 
-            if (iUserQueryable == null)
+            if (user == null)
             {
                 throw new DataNotExistsErrorException("iUser");
             }
 
-            var result = await _signInManager.CheckPasswordSignInAsync(iUserQueryable, password, true);
+            var result = await _signInManager.CheckPasswordSignInAsync(user, password, true);
 
             if (result.Succeeded)
             {
-                var iUser = await _identityUserManager.GetByIdAsync(iUserQueryable.Id);
+                var iUser = await _identityUserManager.GetByIdAsync(user.Id);
 
                 return iUser;
             }

@@ -73,7 +73,7 @@ public class RefundOrdersAdminAppService : SiteAppService, IRefundOrdersAdminApp
 	/// </summary>
 	public virtual async Task<PagedResultDto<RefundOrdersPageResponseDto>> GetPageAsync(RefundOrdersPageRequestDto input)
 	{
-		PagedResultDto<RefundOrdersPageResponseDto> model = new PagedResultDto<RefundOrdersPageResponseDto>();
+		PagedResultDto<RefundOrdersPageResponseDto> response = new PagedResultDto<RefundOrdersPageResponseDto>();
 		PagedAndSortedResultRequestDto pageRequest = new PagedAndSortedResultRequestDto
 		{
 			MaxResultCount = input.PageSize,
@@ -82,23 +82,23 @@ public class RefundOrdersAdminAppService : SiteAppService, IRefundOrdersAdminApp
 		// Filters apply only when given: null or empty Guids and null or empty strings mean no
 		// filter. An end date covers that whole day, because rows must fall before midnight of the
 		// next day; start dates begin at midnight of that day.
-		IQueryable<RefundOrders> query = (await _refundOrdersRepository.GetQueryableAsync()).WhereIf(input.OrderId.HasValue && input.OrderId != Guid.Empty, (RefundOrders x) => x.OrderId == input.OrderId).WhereIf(input.ChannelId.HasValue && input.ChannelId != Guid.Empty, (RefundOrders x) => x.ChannelId == input.ChannelId).WhereIf(input.SiteId.HasValue && input.SiteId != Guid.Empty, (RefundOrders x) => x.SiteId == input.SiteId).WhereIf(input.PaymentId.HasValue && input.PaymentId != Guid.Empty, (RefundOrders x) => x.PaymentId == input.PaymentId).WhereIf(!string.IsNullOrEmpty(input.TransactionId), (RefundOrders s) => s.TransactionId == input.TransactionId).WhereIf(!string.IsNullOrEmpty(input.OutTradeNumber), (RefundOrders s) => s.OutTradeNumber == input.OutTradeNumber)
-			.WhereIf(!string.IsNullOrEmpty(input.OutRefundNumber), (RefundOrders s) => s.OutRefundNumber == input.OutRefundNumber)
-			.WhereIf(input.CreateStartDate.HasValue, (RefundOrders x) => x.CreateDate >= input.CreateStartDate.Value.ToDateTime(TimeOnly.MinValue))
-			.WhereIf(input.CreateEndDate.HasValue, (RefundOrders x) => x.CreateDate < input.CreateEndDate.Value.AddDays(1).ToDateTime(TimeOnly.MinValue))
-			.WhereIf(input.ComplateStartDate.HasValue, (RefundOrders x) => x.ComplateDate >= input.ComplateStartDate.Value.ToDateTime(TimeOnly.MinValue))
-			.WhereIf(input.ComplateEndDate.HasValue, (RefundOrders x) => x.ComplateDate < input.ComplateEndDate.Value.AddDays(1).ToDateTime(TimeOnly.MinValue))
-			.WhereIf(input.Status.HasValue, (RefundOrders x) => x.Status == input.Status)
-			.OrderByDescending((RefundOrders x) => x.CreateDate);
+		IQueryable<RefundOrders> query = (await _refundOrdersRepository.GetQueryableAsync()).WhereIf(input.OrderId.HasValue && input.OrderId != Guid.Empty, x => x.OrderId == input.OrderId).WhereIf(input.ChannelId.HasValue && input.ChannelId != Guid.Empty, x => x.ChannelId == input.ChannelId).WhereIf(input.SiteId.HasValue && input.SiteId != Guid.Empty, x => x.SiteId == input.SiteId).WhereIf(input.PaymentId.HasValue && input.PaymentId != Guid.Empty, x => x.PaymentId == input.PaymentId).WhereIf(!string.IsNullOrEmpty(input.TransactionId), s => s.TransactionId == input.TransactionId).WhereIf(!string.IsNullOrEmpty(input.OutTradeNumber), s => s.OutTradeNumber == input.OutTradeNumber)
+			.WhereIf(!string.IsNullOrEmpty(input.OutRefundNumber), s => s.OutRefundNumber == input.OutRefundNumber)
+			.WhereIf(input.CreateStartDate.HasValue, x => x.CreateDate >= input.CreateStartDate.Value.ToDateTime(TimeOnly.MinValue))
+			.WhereIf(input.CreateEndDate.HasValue, x => x.CreateDate < input.CreateEndDate.Value.AddDays(1).ToDateTime(TimeOnly.MinValue))
+			.WhereIf(input.ComplateStartDate.HasValue, x => x.ComplateDate >= input.ComplateStartDate.Value.ToDateTime(TimeOnly.MinValue))
+			.WhereIf(input.ComplateEndDate.HasValue, x => x.ComplateDate < input.ComplateEndDate.Value.AddDays(1).ToDateTime(TimeOnly.MinValue))
+			.WhereIf(input.Status.HasValue, x => x.Status == input.Status)
+			.OrderByDescending(x => x.CreateDate);
 		// The total is counted on the filtered query before paging, so it reports every match, not
 		// just the rows on this page.
 		long totalCount = query.Count();
 		// Paging runs after the newest-first ordering, so each page takes a consistent slice of
 		// that order.
 		List<RefundOrders> pageList = query.PageBy(pageRequest).ToList();
-		List<RefundOrdersPageResponseDto> objRes = base.ObjectMapper.Map<List<RefundOrders>, List<RefundOrdersPageResponseDto>>(pageList);
-		model = new PagedResultDto<RefundOrdersPageResponseDto>(totalCount, objRes);
-		return model;
+		List<RefundOrdersPageResponseDto> dtos = base.ObjectMapper.Map<List<RefundOrders>, List<RefundOrdersPageResponseDto>>(pageList);
+		response = new PagedResultDto<RefundOrdersPageResponseDto>(totalCount, dtos);
+		return response;
 	}
 
 }

@@ -37,10 +37,7 @@ namespace QuaviNia.XTime.Site.SMS
         /// <returns></returns>
         public virtual async Task GetVerificationCode(SMSVerificationCodeRequestDto input)
         {
-            SMSVerificationCodeResponseDto response = new SMSVerificationCodeResponseDto();
-            SMSVerificationCodeResponseDto responseDto = new SMSVerificationCodeResponseDto();
-            string verificationCode = string.Empty;
-            verificationCode = RandomNumberGenerator.GetInt32(1000, 10000).ToString();
+            string verificationCode = RandomNumberGenerator.GetInt32(1000, 10000).ToString();
 
             _cache.Set(string.Format("Mobile_Verification_Code_{0}", input.Mobile), verificationCode, new DistributedCacheEntryOptions
             {
@@ -66,8 +63,6 @@ namespace QuaviNia.XTime.Site.SMS
         [RemoteService(false)]
         public async Task SendMessage(SMSSendRequestDto input)
         {
-            SMSSendResponseDto responseData = new SMSSendResponseDto();
-
             string accessKeyId = _configuration["ALiYun:AccessKeyId"];
             string accessKeySecret = _configuration["ALiYun:AccessKeySecret"];
 

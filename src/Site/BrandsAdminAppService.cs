@@ -37,8 +37,6 @@ namespace QuaviNia.XTime.Site.Site
         /// <returns></returns>
         public virtual async Task<BrandsDto> GetAsync(Guid id)
         {
-            var response = new BrandsDto();
-
             // Throws DataNotExistsErrorException rather than returning null when no brand has this
             // id.
             var brands = await _brandsRepository.FirstOrDefaultAsync(x => x.Id == id);
@@ -181,8 +179,6 @@ namespace QuaviNia.XTime.Site.Site
         /// <returns></returns>
         public virtual async Task DeleteAsync(Guid id)
         {
-            var response = new BrandsDeleteResponseDto();
-
             // Only the brand is deleted here; its BrandCategories rows are not removed by this
             // method.
             await _brandsRepository.DeleteAsync(id);

@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 using Microsoft.AspNetCore.Authorization;
 using QuaviNia.XTime.Site;
 using QuaviNia.XTime.Site.Common;
+using QuaviNia.XTime.Site.Common.Admin.Dtos;
 
 namespace QuaviNia.XTime.Site.Admin.Common
 {
@@ -13,10 +14,10 @@ namespace QuaviNia.XTime.Site.Admin.Common
     /// 支付渠道
     /// </summary>
     [Authorize]
-    public class PaymentChannelsAdminAppService : SiteAppService, QuaviNia.XTime.Site.Common.IPaymentChannelsAdminAppService
+    public class PaymentChannelsAdminAppService : SiteAppService, IPaymentChannelsAdminAppService
     {
-        private readonly QuaviNia.XTime.Site.Common.IPaymentChannelsRepository _paymentChannelsRepository;
-        public PaymentChannelsAdminAppService(QuaviNia.XTime.Site.Common.IPaymentChannelsRepository paymentChannelsRepository)
+        private readonly IPaymentChannelsRepository _paymentChannelsRepository;
+        public PaymentChannelsAdminAppService(IPaymentChannelsRepository paymentChannelsRepository)
         {
             _paymentChannelsRepository = paymentChannelsRepository;
         }
@@ -26,15 +27,15 @@ namespace QuaviNia.XTime.Site.Admin.Common
         /// </summary>
         /// <param name="input"></param>
         /// <returns></returns>
-        public virtual async Task<List<QuaviNia.XTime.Site.Common.Admin.Dtos.PaymentChannelsListResponseDto>> GetListAsync(QuaviNia.XTime.Site.Common.Admin.Dtos.PaymentChannelsListRequestDto input)
+        public virtual async Task<List<PaymentChannelsListResponseDto>> GetListAsync(PaymentChannelsListRequestDto input)
         {
-            List<QuaviNia.XTime.Site.Common.Admin.Dtos.PaymentChannelsListResponseDto> response=new List<QuaviNia.XTime.Site.Common.Admin.Dtos.PaymentChannelsListResponseDto>();
+            List<PaymentChannelsListResponseDto> response=new List<PaymentChannelsListResponseDto>();
 
             var queryable = await _paymentChannelsRepository.GetQueryableAsync().ConfigureAwait(false);
             var list = queryable.WhereIf(!string.IsNullOrEmpty(input.Keyword), x => x.Name.Contains(input.Keyword))
                 .ToList();
 
-            response = ObjectMapper.Map<List<QuaviNia.XTime.Site.Common.PaymentChannels>, List<QuaviNia.XTime.Site.Common.Admin.Dtos.PaymentChannelsListResponseDto>>(list);
+            response = ObjectMapper.Map<List<PaymentChannels>, List<PaymentChannelsListResponseDto>>(list);
 
             return  response;
         }

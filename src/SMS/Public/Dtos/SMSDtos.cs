@@ -5,19 +5,11 @@ namespace QuaviNia.XTime.Site.SMS.Public.Dtos
         public string Mobile { get; set; }
     }
 
-    public class SMSVerificationCodeResponseDto
-    {
-    }
-
     public class SMSSendRequestDto
     {
         public string PhoneNumbers { get; set; }
         public string SignName { get; set; }
         public string TemplateCode { get; set; }
         public string TemplateParam { get; set; }
-    }
-
-    public class SMSSendResponseDto
-    {
     }
 }

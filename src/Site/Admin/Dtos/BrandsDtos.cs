@@ -44,8 +44,6 @@ namespace QuaviNia.XTime.Site.Site.Admin.Dtos
 
     public class BrandsUpdateResponseDto : BrandsDto { }
 
-    public class BrandsDeleteResponseDto { }
-
     public class BrandsPageRequestDto : Public.Dtos.BrandsPageRequestDto
     {
         public int? Status { get; set; }
