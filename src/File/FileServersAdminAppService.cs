@@ -187,7 +187,7 @@ public class FileServersAdminAppService : SiteAppService, IFileServersAdminAppSe
         };
 
         var fileServersQueryable = await _fileServersRepository.GetQueryableAsync().ConfigureAwait(false);
-        var query = fileServersQueryable.Select(fileServer => fileServer)
+        var query = fileServersQueryable
             // 查询条件
             .WhereIf(!string.IsNullOrEmpty(input.Keyword), x => x.Title.Contains(input.Keyword)).OrderByDescending(x => x.Sort);
         long count = query.Count();
